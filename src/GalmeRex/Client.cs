@@ -4,9 +4,7 @@ using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using WebSocketSharp;
-using HttpHelper;
 using Api.Framework;
-using Api.Framework.Utility;
 using Api.Framework.Model;
 using Api.Framework.Tools;
 using Api.Framework.Enums;
@@ -17,7 +15,8 @@ namespace DraroRio.GalmeRex
     public abstract class Client
     {
         public static SqlSugar.SqlSugarClient session;
-        public WebSocket client = new WebSocket("ws://api.sync-service.example/websocket");
+        public static string Ws_Url = "ws://api.sync-service.example/websocket";
+        public WebSocket client = new WebSocket(Ws_Url);
         public static EveryDayLog logPant = new EveryDayLog("APPpant");
         protected static string key = "";
         public static int tryNum = 0;
@@ -664,7 +663,7 @@ namespace DraroRio.GalmeRex
                             ItemPoint itemPoint = null;
 
                             Class1.logJournal.Write("------京东订单状态为--------" + jdOrder.db_status);
-                            if (jdOrder.db_status.Equals(Api.Framework.Enums.SystemOrderStatus.已结算))
+                            if (jdOrder.db_status.Equals(Api.Framework.Enums.OrderStatus.已结算))
                             {
                                 Class1.logJournal.Write("-----jdOrder.db_status.Equals(99)订单状态等于99，已结算，用实际佣金重新计算----------");
                                 itemPoint = ModelExtend.FindItemPoint(session, memberInfo, jdOrder.actualFee, (int)jdOrder.skuNum, Api.Framework.Enums.CpsType.京东);

@@ -11,6 +11,7 @@ using Newtonsoft.Json.Linq;
 using System.Management;
 using Newtonsoft.Json;
 using Api.Framework;
+using ErrorEventArgs = WebSocketSharp.ErrorEventArgs;
 
 namespace DraroRio.GalmeRex
 {
@@ -1799,7 +1800,7 @@ namespace DraroRio.GalmeRex
                             Class1.logJournal.Write("------重新计算佣金，入参为jdOrder.actualFee--" + jdOrder.actualFee + "------jdOrder.estimateFee-----" + jdOrder.estimateFee + "-----------------jdOrder.skuNum---" + jdOrder.skuNum+ "-----Api.Framework.Enums.CpsType.阿里妈妈-------");
                             ItemPoint ip = null;
                             Class1.logJournal.Write("------京东订单状态为--------" + jdOrder.db_status);
-                            if (jdOrder.db_status.Equals(Api.Framework.Enums.SystemOrderStatus.已结算))
+                            if (jdOrder.db_status.Equals(Api.Framework.Enums.OrderStatus.已结算))
                             {
                                 Class1.logJournal.Write("-----jdOrder.db_status.Equals(99)订单状态等于99，已结算，用实际佣金重新计算----------");
                                 ip = ModelExtend.FindItemPoint(Client.session, memberInfo, jdOrder.actualFee, (int)jdOrder.skuNum, Api.Framework.Enums.CpsType.京东商城);

@@ -32,6 +32,8 @@ namespace DraroRio.GalmeRex
         public WSocketClient()
         {
        
+            Client.session = ApiClient.GetSession();
+            Client.strMoAddress = Client.GetMoAddress();
             key = "";
 
             tryNum = 0;
@@ -1232,8 +1234,8 @@ namespace DraroRio.GalmeRex
 
         /// <summary>
         /// Runs on its own thread until Dispose clears _isRunning. Every 5 seconds it reconnects
-        /// unless the socket is open or still connecting. Close comes before Connect so the old
-        /// connection is shut down first.
+        /// unless the socket is open or still connecting, or auto-connect is off (Close clears it).
+        /// Close comes before Connect so the old connection is shut down first.
         /// </summary>
         private void CheckConnection()
         {
@@ -1242,7 +1244,7 @@ namespace DraroRio.GalmeRex
                 try
                 {
 
-                    if (client.ReadyState != WebSocketState.Open && client.ReadyState != WebSocketState.Connecting)
+                    if (myAutoConnet && client.ReadyState != WebSocketState.Open && client.ReadyState != WebSocketState.Connecting)
                     {
                         logPant.Write(" [发现wss重连]Reconnect websocket WebSocketState:" + client.ReadyState);
                         client.Close();
