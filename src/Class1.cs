@@ -204,9 +204,9 @@ namespace DraroRio
                     {
 
                         // Type 1 marks a resend-queue row and type 2 a uuid row, matching the
-                        // filters in mysendAppData and myUuidInfo. Single quotes are doubled so
-                        // the JSON can sit inside a SQL string literal.
-                        sb.Append("(1,'" + JsonConvert.SerializeObject(item).Replace("'" ,"\'\'") + "' , '" + DateTime.Now.ToString("s") + "'),");
+                        // filters in mysendAppData and myUuidInfo. Backslashes and single quotes
+                        // are doubled so the JSON can sit inside a SQL string literal.
+                        sb.Append("(1,'" + JsonConvert.SerializeObject(item).Replace("\\", "\\\\").Replace("'" ,"\'\'") + "' , '" + DateTime.Now.ToString("s") + "'),");
                     }
                     // Drops the trailing comma left by the last row before closing the statement.
                     sb.Remove(sb.Length - 1, 1);
@@ -417,7 +417,7 @@ namespace DraroRio
                             , true);
                     }
                 }
-                else if (!string.IsNullOrEmpty(Config.QueryHistory) && Regex.IsMatch(e.Message, "^" + Config.QueryHistory + "$"))
+                else if (!string.IsNullOrEmpty(Config.QueryHistory) && Regex.IsMatch(e.Message, "^(" + Config.QueryHistory + ")$"))
                 {//2、查询历史
                     strComm = "查询历史";
                     if (isDoualUser(e.Username))

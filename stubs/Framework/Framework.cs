@@ -55,7 +55,7 @@ namespace Api.Framework
         /// </summary>
         public static string ConfigFolder
         {
-            get { return Path.Combine(Application.StartupPath, "Config"); }
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config"); }
         }
 
         public static void OnLog(this Plugin plugin, string text)
