@@ -109,25 +109,31 @@ namespace DraroRio
 
         private void simpleButtonDelete_Click(object sender, EventArgs e)
         {
-            fl_dualuser_info row = gridView1.GetFocusedRow() as fl_dualuser_info;
-            if (row == null)
+            fl_dualuser_info row = focusedRow("删除");
+            if (row != null)
             {
-                MessageBox.Show("请先选择要删除的用户");
-                return;
+                new TipsForm(Class1.Config.password, row.Account, gridView1).ShowDialog(this);
+                loadData();
             }
-            new TipsForm(Class1.Config.password, row.Account, gridView1).ShowDialog(this);
-            loadData();
         }
 
         private void simpleButtonSync_Click(object sender, EventArgs e)
         {
+            fl_dualuser_info row = focusedRow("同步");
+            if (row != null)
+            {
+                Class1._myPutMemberInfoAll(row);
+            }
+        }
+
+        private fl_dualuser_info focusedRow(string action)
+        {
             fl_dualuser_info row = gridView1.GetFocusedRow() as fl_dualuser_info;
             if (row == null)
             {
-                MessageBox.Show("请先选择要同步的用户");
-                return;
+                MessageBox.Show("请先选择要" + action + "的用户");
             }
-            Class1._myPutMemberInfoAll(row);
+            return row;
         }
     }
 }
