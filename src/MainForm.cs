@@ -55,7 +55,6 @@ namespace DraroRio
                 param = new { value = "%" + value + "%" };
             }
             gridControl1.DataSource = ApiClient.GetSession(null, true).Find<fl_dualuser_info>(sql + " order by SNumber", param);
-            gridView1.RefreshData();
         }
 
         private void gridControl1_DataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)

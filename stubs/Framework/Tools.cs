@@ -55,18 +55,21 @@ namespace Api.Framework.Tools
         public static List<T> Find<T>(this SqlSugarClient session, string sql, object param = null) where T : new()
         {
             DataTable table = session.Query(sql, param);
+            // Each property is matched to its column once for the whole result.
+            var columns = typeof(T).GetProperties().Where(x => x.CanWrite)
+                .Select(x => new { p = x, index = table.Columns.IndexOf(ColumnName(x)) }).Where(x => x.index >= 0).ToList();
             List<T> list = new List<T>();
             foreach (DataRow row in table.Rows)
             {
                 T item = new T();
-                foreach (PropertyInfo p in typeof(T).GetProperties().Where(x => x.CanWrite))
+                foreach (var column in columns)
                 {
-                    int index = table.Columns.IndexOf(ColumnName(p));
-                    if (index < 0 || row.IsNull(index))
+                    PropertyInfo p = column.p;
+                    if (row.IsNull(column.index))
                     {
                         continue;
                     }
-                    object value = row[index];
+                    object value = row[column.index];
                     Type type = Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType;
                     p.SetValue(item, type.IsEnum ? System.Enum.ToObject(type, Convert.ToInt64(value))
                         : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture));

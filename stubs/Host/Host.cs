@@ -79,12 +79,12 @@ namespace Host
                         Console.WriteLine(message.Cancel ? "[消息] 已被插件拦截" : "[消息] 放行给其它插件");
                         break;
                     case "order":
-                        fl_member_info member = ApiClient.GetSession().Find<fl_member_info>("select * from fl_member_info where username = @username", new { username = parts[1] }).FirstOrDefault();
-                        object order = ApiClient.GetSession().Find<fl_order_alimama>("select * from fl_order_alimama where trade_parent_id = @id", new { id = parts[2] }).FirstOrDefault();
+                        fl_member_info member = Client.getMemberInfo(parts[1]);
+                        object order = Client.getAliOrder(parts[2]);
                         CpsType cpsType = CpsType.淘宝;
                         if (order == null)
                         {
-                            order = ApiClient.GetSession().Find<fl_order_jingdong>("select * from fl_order_jingdong where orderId = @id", new { id = parts[2] }).FirstOrDefault();
+                            order = Client.getJdOrderList(parts[2])?.FirstOrDefault();
                             cpsType = CpsType.京东;
                         }
                         if (member == null || order == null)

@@ -250,8 +250,8 @@ namespace DraroRio.Tests
         public void J10_SuccessfulOrderOfADualUserIsUploaded()
         {
             H.AddDualUser("wxid_buyer", "买家");
-            fl_member_info member = ApiClientFind<fl_member_info>("select * from fl_member_info where username = 'wxid_buyer'");
-            fl_order_alimama order = ApiClientFind<fl_order_alimama>("select * from fl_order_alimama where trade_parent_id = '20001000000004'");
+            fl_member_info member = Client.getMemberInfo("wxid_buyer");
+            fl_order_alimama order = Client.getAliOrder("20001000000004");
             int before = H.Requests("/software/orders/update").Count;
             Api.Framework.SDK.SDK.Raise(new OrderNoticeEvent { Member = member, Order = order, ChatType = CpsType.淘宝, OrderNoticeType = OrderNoticeType.订单成功 });
             JObject sent = JObject.Parse(H.Requests("/software/orders/update").Last());
@@ -259,11 +259,6 @@ namespace DraroRio.Tests
             Assert.Equal("20001000000004", (string)sent["parentId"]);
             Assert.Equal("wxid_buyer", (string)sent["userId"]);
             Assert.Equal("T1001", (string)sent["teamId"]);
-        }
-
-        private static T ApiClientFind<T>(string sql) where T : new()
-        {
-            return Api.Framework.Tools.SqlSugarExtend.Find<T>(Api.Framework.ApiClient.GetSession(), sql).Single();
         }
 
         [Fact]
