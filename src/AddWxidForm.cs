@@ -62,11 +62,11 @@ namespace DraroRio
     						upperWxid3,
     						Class1.myOperatorInfo.teamId
     					}));
-    					// An empty reply is only logged. The user sees no message and the form
-    					// stays open.
+    					// An empty reply is logged and shown as a failure, and the form stays open.
     					if (string.IsNullOrEmpty(json))
     					{
     						Class1.logJournal.Write("请求/software/user/regist，返回空------------");
+    						MessageBox.Show("添加失败！");
     					}
     					else
     					{
@@ -87,7 +87,7 @@ namespace DraroRio
     							Syntime = DateTime.Now.ToString(),
     							InvitationLinks = text2
     						});
-    						GalmeRex.APIUrl.sendNickName(string.Format("wxid={0}&nickName={1}&teamId={2}", memberInfo.username, memberInfo.usernick, Class1.myOperatorInfo.teamId));
+    						GalmeRex.APIUrl.sendNickName(string.Format("wxid={0}&nickName={1}&teamId={2}", memberInfo.username, Uri.EscapeDataString(memberInfo.usernick ?? ""), Class1.myOperatorInfo.teamId));
     						// The row is read back after insert so the upload gets the stored
     						// record. Close runs only when that read succeeds.
     						fl_dualuser_info dualUserInfo = Class1.getDualUserInfo(memberInfo.username);

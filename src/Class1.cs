@@ -196,7 +196,10 @@ namespace DraroRio
                 }
 
                 // Unsent API calls are written to fl_webdata_info on stop so that mysendAppData
-                // can pick them up again after the next start.
+                // can pick them up again after the next start; once written they leave the
+                // in-memory queue. Both lists are read under the locks that addapilist and
+                // adduuidlist take.
+                lock (list_apiData)
                 if(list_apiData.Count > 0)
                 {
                     StringBuilder sb = new StringBuilder("insert into fl_webdata_info (type,webdata,createddate) values");
@@ -214,15 +217,18 @@ namespace DraroRio
                     try
                     {
                         session.ExcuteSQL(sb.ToString());
+                        list_apiData.Clear();
                     }
                     catch 
                     {
                         myOnLog("再送数据保存失败 sql=[" + sb + "]");
                     }
                 }
+                lock (list_uuidData)
                 if (list_uuidData.Count > 0)
                 {
                     bool breturn = true;
+                    bool saved = true;
 
                     StringBuilder sb = new StringBuilder();
                     DateTime now_datetime = DateTime.Now;
@@ -253,6 +259,7 @@ namespace DraroRio
                             }
                             catch
                             {
+                                saved = false;
                                 myOnLog("uuid数据保存失败 sql=[" + sb + "]");
                             }
                             finally
@@ -275,9 +282,11 @@ namespace DraroRio
                         }
                         catch
                         {
+                            saved = false;
                             myOnLog("uuid数据保存失败 sql=[" + sb + "]");
                         }
                     }
+                    if (saved) list_uuidData.Clear();
                 }
 
             }
@@ -409,7 +418,7 @@ namespace DraroRio
                         userInfo.wxid = e.Username;
                         userInfo.nickName = e.NickName;
                         userInfo.teamId = myOperatorInfo.teamId;
-                        APIUrl.sendNickName(string.Format("wxid={0}&nickName={1}&teamId={2}", userInfo.wxid, userInfo.nickName, userInfo.teamId));
+                        APIUrl.sendNickName(string.Format("wxid={0}&nickName={1}&teamId={2}", userInfo.wxid, Uri.EscapeDataString(userInfo.nickName ?? ""), userInfo.teamId));
 
                         e.SendMessage(
                             messageConfig.GenerateSuccessTip.Replace("[APP推广链接]", shortUrl)
@@ -2058,10 +2067,18 @@ namespace DraroRio
                     }
                     else
                     {
-                        // The target is null because the method is invoked as static. An exception
-                        // from one call leaves the rest of the list unsent, since the catch sits
-                        // outside the loop.
-                        m.Invoke(null, new object[] { rci.postdata });
+                        // The target is null because the method is invoked as static. A call that
+                        // throws is logged and queued again, and the rest of the list still goes.
+                        try
+                        {
+                            m.Invoke(null, new object[] { rci.postdata });
+                        }
+                        catch (Exception ex)
+                        {
+                            _myOnLog("数据再送异常" + ex.Message + "/n" + ex.StackTrace);
+                            logJournal.Write("数据再送异常" + ex.Message + "/n" + ex.StackTrace);
+                            addapilist(rci.apiname, rci.postdata);
+                        }
                     }
                 }
             }
@@ -2074,9 +2091,8 @@ namespace DraroRio
             {
                 if (rundelsql)
                 {
-                    // The stored rows are deleted even if an invocation threw partway through.
-                    // Each row read from the table is therefore attempted at most once, and failed
-                    // calls must enqueue themselves again through addapilist.
+                    // Each row read from the table is attempted once per resend; failed calls are
+                    // in the in-memory queue again through addapilist.
                     session.ExcuteSQL("delete from fl_webdata_info where type = 1");
                 }
             }

@@ -43,8 +43,8 @@ namespace DraroRio
             }
             else
             {
-                // CreateNew throws if another writer creates the file after the exists check.
-                using (FileStream fs = new FileStream(LogPath, FileMode.CreateNew, FileAccess.ReadWrite, FileShare.ReadWrite))
+                // Append also serves a writer that creates the file after the exists check.
+                using (FileStream fs = new FileStream(LogPath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite))
                 {
                     using (StreamWriter sw = new StreamWriter(fs, System.Text.Encoding.UTF8))
                     {

@@ -267,10 +267,9 @@ namespace DraroRio
 
                 Http.Proxy = null;
                 Http.ServicePoint.Expect100Continue = expect100Continue;
-                // Always true here, so AllowAutoRedirect only controls the manual Location
-                // handling further down, which runs only when the framework did not already follow
-                // the redirect.
-                Http.AllowAutoRedirect = true;
+                // Always false here: redirects are followed only by the manual Location handling
+                // further down, when AllowAutoRedirect is set, so each hop's Set-Cookie is kept.
+                Http.AllowAutoRedirect = false;
                 Http.Method = method;
                 Http.Referer = refererUrl;
 
@@ -326,9 +325,10 @@ namespace DraroRio
                 {
                     Response = (HttpWebResponse)Http.GetResponse();
                 }
-                catch (WebException)
+                catch (WebException ex)
                 {
                     //如果是500服务器错误，那么返回的错误信息为空
+                    if (ex.Response != null) ex.Response.Close();
                 }
                 if (Response == null)
                 {
@@ -427,9 +427,8 @@ namespace DraroRio
             byte[] Bytes = null;
             try
             {
-                // The cast succeeds only for file: URLs; an http or https URL throws
-                // InvalidCastException, and the method returns null.
-                FileWebRequest Http = (FileWebRequest)WebRequest.Create(Url.ToString());
+                // file:, http and https addresses all come through the base WebRequest.
+                WebRequest Http = WebRequest.Create(Url.ToString());
 
                 Http.Proxy = null;
                 Http.Method = method;
@@ -468,17 +467,17 @@ namespace DraroRio
                 }
 
                 //获取请求的返回值
-                FileWebResponse Response = (FileWebResponse)Http.GetResponse();
+                WebResponse Response = Http.GetResponse();
                 if (Response == null)
                 {
                     return null;
                 }
 
                 Stream stream = Response.GetResponseStream();
-                // ContentLength of -1 makes the array allocation throw, which returns null; a
-                // single Read may fill less than the array, leaving trailing zeros.
+                // ContentLength of -1 makes the array allocation throw, which returns null. Reads
+                // go on until the array is full, since one Read may return less.
                 Bytes = new byte[(int)Response.ContentLength];
-                stream.Read(Bytes, 0, Bytes.Length);
+                for (int read = 0, n; read < Bytes.Length && (n = stream.Read(Bytes, read, Bytes.Length - read)) > 0; read += n) { }
                 stream.Close();
 
                 return Bytes;
@@ -585,9 +584,11 @@ namespace DraroRio
                     string tempCookie = Response.Headers["Set-Cookie"];
                     cookie.UpDate(tempCookie, DomainUrl);
                 }
-                // The response is never closed; the returned Image keeps reading from the stream,
-                // which GDI+ requires to stay open for the image's lifetime.
-                return Image.FromStream(Response.GetResponseStream());
+                // GDI+ needs the image's stream open for the image's lifetime, so the body is
+                // copied into memory and the response is closed.
+                MemoryStream image = new MemoryStream();
+                using (Response) Response.GetResponseStream().CopyTo(image);
+                return Image.FromStream(image);
             }
             catch
             {
@@ -607,9 +608,11 @@ namespace DraroRio
             HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
             request.Method = "GET";
             request.ContentType = "application/x-www-form-urlencoded";
-            HttpWebResponse response = request.GetResponse() as HttpWebResponse;
-            StreamReader sr = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
-            return sr.ReadToEnd();
+            using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+            using (StreamReader sr = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8))
+            {
+                return sr.ReadToEnd();
+            }
         }
     }
 

@@ -43,8 +43,7 @@ namespace DraroRio
             else
             {
                 deleteData(account);
-                // Refreshes the grid even when the delete failed, because deleteData only logs
-                // errors.
+                // Refreshes the grid even when the delete failed; deleteData shows that failure.
                 gridView.RefreshData();
                 Close();
             }
@@ -66,6 +65,7 @@ namespace DraroRio
             catch (Exception ex)
             {
                 Class1._myOnLog("删除用户失败"+ex.ToString());
+                MessageBox.Show("删除用户失败");
             }
         }
     }

@@ -37,7 +37,7 @@ namespace DraroRio.GalmeRex
             // 软件登陆API访问地址
             HttpHelper http = new HttpHelper();
             string login_pwd = EncodeBase64("utf-8", pwd);
-            string postDataStr = string.Format("name={0}&pwd={1}&loginType=0", user, login_pwd);
+            string postDataStr = string.Format("name={0}&pwd={1}&loginType=0", Uri.EscapeDataString(user), Uri.EscapeDataString(login_pwd));
             HttpItem item = new HttpItem()
             {
                 URL = APIUrl.Api_Url + APIUrl.LoginUrl,//URL  
@@ -562,10 +562,15 @@ namespace DraroRio.GalmeRex
             string resultData = result.Html;
             if (result.StatusCode == HttpStatusCode.OK)
             {
-                logJournal.Write("SendOrder----/software/orders/update---------------执行成功----html------" + resultData);
                 JObject json = JObject.Parse(resultData);
-
-                return true;
+                if (json["code"].ToString().Equals("0"))
+                {
+                    logJournal.Write("SendOrder----/software/orders/update---------------执行成功----html------" + resultData);
+                    return true;
+                }
+                logJournal.Write("SendOrder----/software/orders/update---------------有返回，返回码不为0，执行失败，需存入数据库----html----" + resultData);
+                Class1.addapilist("SendOrder", postData);
+                return false;
             }
             else
             {
@@ -692,9 +697,9 @@ namespace DraroRio.GalmeRex
         public static string DecodeBase64(string code_type, string code)
         {
             string decode = "";
-            byte[] bytes = Convert.FromBase64String(code);
             try
             {
+                byte[] bytes = Convert.FromBase64String(code);
                 decode = Encoding.GetEncoding(code_type).GetString(bytes);
             }
             catch

@@ -455,9 +455,9 @@ namespace DraroRio.GalmeRex
                     rel = true;
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                Class1.logJournal.Write("------updateAliOrder进入异常，-------异常消息--ex为---" + ex.ToString());
             }
             Class1.logJournal.Write("==============updateAliOrder 返回的值rel为=============" + rel.ToString());
             return rel;
@@ -484,11 +484,10 @@ namespace DraroRio.GalmeRex
 
                         if (userId.Equals(uid))
                         {
-                            return true;
+                            continue;
                         }
                         return false;
                     }
-                    return true;
                 }
                 rel = true;
             }
@@ -811,11 +810,10 @@ namespace DraroRio.GalmeRex
                         }
                         if (userId.Equals(uid))
                         {
-                            return true;
+                            continue;
                         }
                         return false;
                     }
-                    return true;
                 }
                 rel = true;
             }
@@ -948,7 +946,7 @@ namespace DraroRio.GalmeRex
                 switch (per["platform"].ToString())
                 {
                     case "0"://淘宝阿里妈妈
-                        fl_order_alimama order0 = getAliOrder(orderId);
+                        fl_order_alimama order0 = getAliOrderByTradeId(orderId);
                         if (order0 != null)
                         {
 
@@ -964,7 +962,7 @@ namespace DraroRio.GalmeRex
                         string parentId = per["parentId"].ToString();
                         string strWhere = "";
                         if (!string.IsNullOrEmpty(orderId)) strWhere = " and skuId = @skuId";
-                        order = getJdOrder(parentId);
+                        order = string.IsNullOrEmpty(orderId) ? getJdOrder(parentId) : getJdOrderBySkuId(parentId, orderId);
                         if (order != null)
                         {
                             db_point = getDbPoint(order.db_point, order.db_userpoint, diff, 0, 0, 0, 0);

@@ -263,7 +263,7 @@ namespace DraroRio.GalmeRex
                                 Client.logPant.Write("-----【服务器传递code为2001】 内容转化为字符串------" + res_2001.ToString());
                                 JObject res_2001_Content = JObject.Parse(res["operationContent"].ToString());
                                 Client.logPant.Write("-------【服务器传递code为2001】取出json中operationContent内容为---------" + res_2001_Content.ToString());
-                                if (Class1.tiXianLock.Contains(res_2001_Content["uid"].ToString()))
+                                if (!Class1.tiXianLock.Contains(res_2001_Content["uid"].ToString()))
                                 {
                                     Class1.tiXianLock.Add(res_2001_Content["uid"].ToString());
                                     Client.logPant.Write("----【服务器传递code为2001】内容中的uid为------" + res_2001_Content["uid"].ToString());
@@ -392,7 +392,7 @@ namespace DraroRio.GalmeRex
                                                 {
                                                     List<fl_order_alimama> orders = getAliOrderList(orderId);
 
-                                                    Class1.logJournal.Write("-----orders的值为--------"+orders.ToString());
+                                                    Class1.logJournal.Write("-----orders的值为--------"+orders);
                                                     string trackStatus = "";
                                                     if (orders != null )
                                                     {
@@ -799,7 +799,7 @@ namespace DraroRio.GalmeRex
                                     }
                                     else
                                     {
-                                        APIUrl.sendNickName($"wxid={res["data"][i]}&nickName={memberInfo.usernick}&teamId={Class1.myOperatorInfo.teamId}");
+                                        APIUrl.sendNickName($"wxid={res["data"][i]}&nickName={Uri.EscapeDataString(memberInfo.usernick)}&teamId={Class1.myOperatorInfo.teamId}");
                                     }                                    
                                 }
                             }
@@ -1585,8 +1585,9 @@ namespace DraroRio.GalmeRex
                     rel = true;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Class1.logJournal.Write("------updateAliOrder进入异常，-------异常消息--ex为---" + ex.ToString());
             }
             Class1.logJournal.Write("==============updateAliOrder 返回的值rel为============="+ rel.ToString());
             return rel;
@@ -1618,8 +1619,9 @@ namespace DraroRio.GalmeRex
                         {
                             if (wxid.Equals(uid))
                             {
-                                return true;
+                                continue;
                             }
+                            return false;
                         }
                     }
 
@@ -1758,7 +1760,7 @@ namespace DraroRio.GalmeRex
 
         /// <summary>
         /// JD counterpart of updateAliOrder. Settled orders use actualFee and others use
-        /// estimateFee. Each row's update is matched by skuId alone.
+        /// estimateFee. Each row's update is matched by its skuId within the order.
         /// </summary>
         public static bool updateJdOrder(string user, string orderId)
         {
@@ -1813,7 +1815,7 @@ namespace DraroRio.GalmeRex
                             double SumPoint = ip.AwardCreate + ip.AwardOne + ip.AwardTwo + ip.AwardThree + ip.UserPoint;
 
                             SqlSugarExtend.ExcuteSQL(Client.session, "update fl_order_jingdong set db_userid = " + id +
-                                 ",db_point = '{\"Type\":0,\"Commission\":0,\"SumPoint\":" + SumPoint + ",\"UserPoint\":" + ip.UserPoint + ",\"AwardOne\":" + ip.AwardOne + ",\"AwardTwo\":" + ip.AwardTwo + ",\"AwardThree\":" + ip.AwardThree + ",\"AwardCreate\":" + ip.AwardCreate + "}',db_userpoint = " + ip.UserPoint + " where skuId = " + jdOrder.skuId);
+                                 ",db_point = '{\"Type\":0,\"Commission\":0,\"SumPoint\":" + SumPoint + ",\"UserPoint\":" + ip.UserPoint + ",\"AwardOne\":" + ip.AwardOne + ",\"AwardTwo\":" + ip.AwardTwo + ",\"AwardThree\":" + ip.AwardThree + ",\"AwardCreate\":" + ip.AwardCreate + "}',db_userpoint = " + ip.UserPoint + " where skuId = @skuId and orderId = @orderId", new { skuId = jdOrder.skuId, orderId = jdOrder.orderId });
                             Class1.logJournal.Write(",db_point = '{\"Type\":0,\"Commission\":0,\"SumPoint\":" + SumPoint + ",\"UserPoint\":" + ip.UserPoint + ",\"AwardOne\":" + ip.AwardOne + ",\"AwardTwo\":" + ip.AwardTwo + ",\"AwardThree\":" + ip.AwardThree + ",\"AwardCreate\":" + ip.AwardCreate + "}',db_userpoint = " + ip.UserPoint );
                         }
                     }
@@ -1858,14 +1860,10 @@ namespace DraroRio.GalmeRex
 
                         if (wxid.Equals(uid))
                         {
-                            return true;
+                            continue;
 
                         }
                         return false;
-                    }
-                    else
-                    {
-                        return true;
                     }
 
                 }
@@ -2004,7 +2002,7 @@ namespace DraroRio.GalmeRex
                 switch (parent_res["platform"].ToString())
                 {
                     case "0": {
-                            aliOrder = getAliOrder(orderId);
+                            aliOrder = getAliOrderByTradeId(orderId);
                             if (aliOrder != null)
                             {
                                 db_point = getDbPoint(aliOrder.db_point, aliOrder.db_userpoint, diff, 0, 0, 0, 0);
@@ -2026,9 +2024,10 @@ namespace DraroRio.GalmeRex
                             {
                                 skuId = " and skuId = @skuId";
                             }
+                            // The named sku's own row is read, so its points are the ones raised.
                             // getJdOrder returns an empty instance rather than null when no row
                             // matches.
-                            jdOrder = getJdOrder(parentId);
+                            jdOrder = string.IsNullOrEmpty(orderId) ? getJdOrder(parentId) : getJdOrderBySkuId(parentId, orderId);
                             if (jdOrder != null)
                             {
                                 

@@ -56,10 +56,11 @@ namespace DraroRio.GalmeRex
                     }
                     System.Threading.Thread.Sleep(100);
                 }
-                return false;
+                return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logPant.Write("增强插件-----启动更新程序异常---" + ex.Message);
             }
             return false;
         }
@@ -188,8 +189,10 @@ namespace DraroRio.GalmeRex
                 Process curr = Process.GetCurrentProcess(); //先获取现在进程对象再执行exe
                 string LevelUpdateStartpath = MapFile("LevelUpdate.exe");
                 //对应工作路径（完整路径)
-                StartProcess(LevelUpdateStartpath, "FLSystem.exe");
-                curr.Kill();      //先启动，再退出
+                if (StartProcess(LevelUpdateStartpath, "FLSystem.exe"))
+                {
+                    curr.Kill();      //先启动，再退出
+                }
             }
             catch (Exception e)
             {

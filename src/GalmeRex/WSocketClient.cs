@@ -408,9 +408,9 @@ namespace DraroRio.GalmeRex
                                         if (rel)
                                         {
                                             List<fl_order_alimama> orders = getAliOrderList(orderId);
-                                            // The list is logged before its null check. A null
-                                            // list would throw here, not skip the loop.
-                                            Class1.logJournal.Write("-----orders的值为--------" + orders.ToString());
+                                            // The list is logged before its null check; a null
+                                            // list logs as empty text and skips the loop.
+                                            Class1.logJournal.Write("-----orders的值为--------" + orders);
                                             string orderStatusInfo = "";
                                             if (orders != null)
                                             {
@@ -833,7 +833,7 @@ namespace DraroRio.GalmeRex
                             // res["data"][i] is formatted with its JToken.ToString(). For a plain
                             // string token that is the bare wxid.
                             APIUrl.sendNickName(string.Format("wxid={0}&nickName={1}&teamId={2}",
-                              res["data"][i], modelRm.usernick, Class1.myOperatorInfo.teamId));
+                              res["data"][i], Uri.EscapeDataString(modelRm.usernick), Class1.myOperatorInfo.teamId));
 
 
                         }
@@ -980,7 +980,7 @@ namespace DraroRio.GalmeRex
                                         if (rel)
                                         {
                                             List<fl_order_alimama> orders = getAliOrderList(orderId);
-                                            Class1.logJournal.Write("-----orders的值为--------" + orders.ToString());
+                                            Class1.logJournal.Write("-----orders的值为--------" + orders);
                                             string orderStatusInfo = "";
                                             if (orders != null)
                                             {

@@ -41,7 +41,7 @@ namespace DraroRio.Settings
             this.SynchronizationSuccessTip = "----恭喜您同步成功----\n" +
                 "数据已成功同步到APP，5分钟后可前往APP查看，之后可以通过APP下单更加方便便捷";
             //06.同步失败提示
-            this.SynchronizationFailureTip = "----同步失败----" +
+            this.SynchronizationFailureTip = "----同步失败----\n" +
                 "抱歉，未能同步成功 [失败原因]";
             //07.查询历史成功提示
             this.HistorySuccessTip = "----查询成功----\n" +
@@ -96,7 +96,7 @@ namespace DraroRio.Settings
         [Description("支持变量：[APP推广链接]")]
         [Editor(typeof(PropertyGridRichText), typeof(UITypeEditor))]
         [DefaultValue("----独家省钱秘籍----\n" +
-            "已经为您准备了专属省钱APP，您省钱的每笔收益和下级的收益APP里面更清洗哦！\n" +
+            "已经为您准备了专属省钱APP，您省钱的每笔收益和下级的收益APP里面更清晰哦！\n" +
             "点击查看：[APP推广链接]")]
         public string GenerateSuccessTip { get; set; }
 
@@ -177,7 +177,7 @@ namespace DraroRio.Settings
              "【付款状态】[订单状态]\n" +
              "【返利积分】[返利积分][积分名称]\n" +
              "一一一一一一一一一一一一一\n" +
-             "PS:此订单为APP端下单或找回订单,数据互通,请悉知")]
+             "PS:此订单为APP端下单或找回的订单,数据互通,请悉知")]
         public string AddOrderTip { get; set; }
 
         /// <summary>

@@ -110,12 +110,11 @@ namespace AppServer
 
         private string Answer(string method, string path, string body)
         {
-            // The plug-in sends its form fields as they are, not url-encoded (a Base64 password may
-            // hold '+'), so they are split here without decoding.
+            // Form fields are decoded as a form server does: '+' is a space, %XX a byte.
             Dictionary<string, string> form = new Dictionary<string, string>();
             foreach (string[] pair in body.Split('&').Select(p => p.Split(new[] { '=' }, 2)).Where(p => p.Length == 2))
             {
-                form[pair[0]] = pair[1];
+                form[pair[0]] = Uri.UnescapeDataString(pair[1].Replace('+', ' '));
             }
             switch (path)
             {
@@ -193,11 +192,12 @@ namespace AppServer
                     JToken wallet = JObject.Parse(body)["data"];
                     data["balances"][(string)wallet["wxid"]] = wallet["cur_point"];
                     return Json(0, "OK");
+                case "/software/orders/update":
+                    return string.IsNullOrEmpty((string)JObject.Parse(body)["parentId"]) ? Json(1414, null, "参数不完整") : Json(0, "OK");
                 case "/software/toapp/orders":
                 case "/software/user/nickName":
                 case "/software/toapp/grouplev/change":
                 case "/software/usermoney/update":
-                case "/software/orders/update":
                 case "/software/orders/ordersuserchange":
                 case "/software/teamsetinfo/softwaretoapp":
                 case "/software/teamsetinfo/softwaretoapp/comm":

@@ -55,8 +55,9 @@ namespace DraroRio.Tests
             H.Restart();
             Assert.Equal(1L, H.Scalar("select count(*) from fl_member_info where id = 99999 and username = 'wxid_system'"));
             Assert.Equal(3L, H.Scalar("select count(*) from information_schema.tables where table_schema = database() and table_name in ('fl_dualuser_info','fl_operator_info','fl_webdata_info')"));
-            Assert.Equal("name=demo&pwd=" + Convert.ToBase64String(Encoding.UTF8.GetBytes("demo123")) + "&loginType=0", H.Requests("/software/login").Last());
+            Assert.Equal("name=demo&pwd=" + Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes("demo123"))) + "&loginType=0", H.Requests("/software/login").Last());
             Assert.Equal(logins + 2, H.Requests("/software/login").Count);
+            Assert.Equal("登录成功", APIUrl.Login("shop", "shop>>1"));
             Assert.Contains("\"account\":\"T1001\"", H.Sent().Last(m => m.Contains("\"code\":0,")));
             H.Output();
             H.Say("wxid_top", "顶级", "记录");
@@ -130,7 +131,7 @@ namespace DraroRio.Tests
             Assert.Contains("添加处理中，数据正在上传", H.Boxes);
             Assert.Equal(1, Convert.ToInt32(H.Scalar("select `Explain` from fl_dualuser_info where Account = 'wxid_lv1'")));
             Assert.StartsWith("registerWxid=wxid_lv1&lev1UpperWxid=wxid_lv2&lev2UpperWxid=wxid_top&lev3UpperWxid=&teamId=T1001", H.Requests("/software/user/regist").Last());
-            Assert.Equal("wxid=wxid_lv1&nickName=一级&teamId=T1001", H.Requests("/software/user/nickName").Last());
+            Assert.Equal("wxid=wxid_lv1&nickName=" + Uri.EscapeDataString("一级") + "&teamId=T1001", H.Requests("/software/user/nickName").Last());
             Assert.Equal("wxid_lv1", (string)JObject.Parse(H.Requests("/software/toapp/wallet").Last())["data"]["wxid"]);
             H.OnUi(() => Assert.Contains("wxid_lv1", form.gridControl1.Rows.Cast<DataGridViewRow>().Select(r => ((fl_dualuser_info)r.DataBoundItem).Account)));
         }
@@ -259,6 +260,8 @@ namespace DraroRio.Tests
             Assert.Equal("20001000000004", (string)sent["parentId"]);
             Assert.Equal("wxid_buyer", (string)sent["userId"]);
             Assert.Equal("T1001", (string)sent["teamId"]);
+            Assert.False(APIUrl.SendOrder("{\"parentId\":\"\"}"));
+            Assert.Contains(Class1.list_apiData, r => r.apiname == "SendOrder" && r.postdata == "{\"parentId\":\"\"}");
         }
 
         [Fact]
@@ -286,6 +289,33 @@ namespace DraroRio.Tests
             Assert.Equal(0L, H.Scalar("select count(*) from fl_webdata_info"));
             H.Push("{\"code\":0,\"key\":\"KEY-7\"}", false);
             Assert.Contains("\"code\":1,\"account\":\"T1001\",\"macAddr\":\"\",\"platform\":\"client\",\"key\":\"KEY-7\"", H.Push("{\"code\":1}").Single());
+
+            // A gateway that answers 200 with a page: the call that throws is queued again and the rest still go.
+            List<string> paths = new List<string>();
+            string api = APIUrl.Api_Url;
+            using (HttpListener gateway = new HttpListener())
+            {
+                gateway.Prefixes.Add("http://127.0.0.1:18094/");
+                gateway.Start();
+                new Thread(() =>
+                {
+                    HttpListenerContext c;
+                    try { while ((c = gateway.GetContext()) != null) { lock (paths) paths.Add(c.Request.Url.AbsolutePath); byte[] page = Encoding.UTF8.GetBytes("<html>网关</html>"); c.Response.OutputStream.Write(page, 0, page.Length); c.Response.Close(); } } catch { }
+                }) { IsBackground = true }.Start();
+                APIUrl.Api_Url = "http://127.0.0.1:18094";
+                try
+                {
+                    Class1.addapilist("SendOrder", "{\"parentId\":\"7\"}");
+                    Class1.addapilist("UsermoneyUpdate", "{\"data\":{}}");
+                    H.Plugin.mysendAppData();
+                }
+                finally
+                {
+                    APIUrl.Api_Url = api;
+                }
+            }
+            Assert.Equal(new[] { "/software/orders/update", "/software/usermoney/update" }, paths);
+            Assert.Contains(Class1.list_apiData, r => r.apiname == "SendOrder" && r.postdata == "{\"parentId\":\"7\"}");
         }
 
         [Fact]
@@ -327,6 +357,8 @@ namespace DraroRio.Tests
             JObject reply = JObject.Parse(H.Push("{\"code\":2007,\"uuid\":\"find-1\",\"data\":{\"platform\":\"0\",\"parentId\":\"20001000000003\",\"uid\":\"wxid_lv1\"}}").Single());
             Assert.True((bool)reply["data"]["isActiv"]);
             Assert.Empty(H.Push("{\"code\":2007,\"uuid\":\"find-2\",\"data\":{\"platform\":\"0\",\"parentId\":\"20001000000004\",\"uid\":\"wxid_lv1\"}}", false));
+            H.Exec("insert into fl_order_alimama (trade_id, trade_parent_id, item_title, db_userid) values ('20001000000005-2', '20001000000005', '牙膏', 4)");
+            Assert.Empty(H.Push("{\"code\":2007,\"uuid\":\"find-3\",\"data\":{\"platform\":\"0\",\"parentId\":\"20001000000005\",\"uid\":\"wxid_lv1\"}}", false));
         }
 
         [Fact]
@@ -362,6 +394,13 @@ namespace DraroRio.Tests
             Assert.Equal(new object[] { 8.0, "{\"Type\":0,\"Commission\":0,\"SumPoint\":8.0,\"UserPoint\":8.0,\"AwardOne\":0.0,\"AwardTwo\":0.0,\"AwardThree\":0.0,\"AwardCreate\":0.0}" }, H.Sql("select db_userpoint, db_point from fl_order_alimama where trade_parent_id = '20001000000004'").Rows[0].ItemArray);
             Assert.Equal(new object[] { 14.0, 3.0, 14.0 }, H.Sql("select cur_point, rew_point, sum_point from fl_member_info where id = 4").Rows[0].ItemArray);
             Assert.Equal(new object[] { 2.0, "其他奖励", 14.0, 12.0 }, H.Sql("select point, type, after_point, before_point from fl_point_hist where uid = 4").Rows[0].ItemArray);
+
+            H.Exec("update fl_order_alimama set trade_id = '20001000000004-1' where trade_id = '20001000000004'");
+            Assert.Single(H.Push(push.Replace("bonus-1", "bonus-2").Replace("\"20001000000004\"", "\"20001000000004-1\"")));
+            Assert.Equal(10.0, H.Scalar("select db_userpoint from fl_order_alimama where trade_id = '20001000000004-1'"));
+            H.Exec("insert into fl_order_jingdong (orderId, skuId, skuName, db_userid, db_point, db_userpoint) values (30001000000003, 1004, '鼠标', 4, '{\"SumPoint\":1,\"UserPoint\":1}', 1)");
+            Assert.Single(H.Push("{\"code\":2011,\"uuid\":\"bonus-3\",\"data\":{\"platform\":\"2\",\"wxid\":\"wxid_buyer\",\"parentId\":\"30001000000003\",\"orderId\":\"1004\",\"diff\":\"2\",\"unfreezeDate\":\"2027-01-01\"}}"));
+            Assert.Equal(new object[] { 3.0, 3.0 }, H.Sql("select db_userpoint from fl_order_jingdong where orderId = 30001000000003 order by skuId").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
         }
 
         [Fact]
@@ -384,7 +423,7 @@ namespace DraroRio.Tests
         {
             int before = H.Requests("/software/user/nickName").Count;
             Assert.Empty(H.Push("{\"code\":2015,\"data\":[\"wxid_buyer\",\"wxid_nobody\",\"\",\"wxid_lv1\"]}", false));
-            Assert.Equal(new[] { "wxid=wxid_buyer&nickName=买家&teamId=T1001", "wxid=wxid_lv1&nickName=一级&teamId=T1001" }, H.Requests("/software/user/nickName").Skip(before));
+            Assert.Equal(new[] { "wxid=wxid_buyer&nickName=" + Uri.EscapeDataString("买家") + "&teamId=T1001", "wxid=wxid_lv1&nickName=" + Uri.EscapeDataString("一级") + "&teamId=T1001" }, H.Requests("/software/user/nickName").Skip(before));
         }
 
         [Fact]
@@ -413,11 +452,12 @@ namespace DraroRio.Tests
             Assert.Contains("\"uuid\":\"stop-u\"", (string)H.Scalar("select webdata from fl_webdata_info where type = 2"));
             Thread.Sleep(6000);
             Assert.NotEqual(WebSocketSharp.WebSocketState.Open, H.Socket().ReadyState);
-            lock (Class1.list_apiData) Class1.list_apiData.Clear();
-            lock (Class1.list_uuidData) Class1.list_uuidData.Clear();
             H.StartPlugin();
             Assert.True(H.WaitFor(() => H.Requests("/software/orders/update").Contains("{\"parentId\":\"1\"}")));
             Assert.True(H.WaitFor(() => Class1.list_uuidData.Any(u => u.uuid == "stop-u")));
+            Thread.Sleep(500);
+            Assert.Single(H.Requests("/software/orders/update"), r => r == "{\"parentId\":\"1\"}");
+            Assert.Single(Class1.list_uuidData, u => u.uuid == "stop-u");
         }
 
         [Fact]
@@ -456,20 +496,26 @@ namespace DraroRio.Tests
                         try { c = listener.GetContext(); } catch { return; }
                         byte[] body = Encoding.UTF8.GetBytes("cookie:" + c.Request.Headers["Cookie"]);
                         if (c.Request.Url.AbsolutePath == "/login") c.Response.Headers.Add("Set-Cookie", "sid=42; path=/");
-                        if (c.Request.Url.AbsolutePath == "/old") c.Response.Redirect("/home");
+                        if (c.Request.Url.AbsolutePath == "/old") { c.Response.Headers.Add("Set-Cookie", "hop=1; path=/"); c.Response.Redirect("/home"); }
                         if (c.Request.Url.AbsolutePath == "/logo.png") body = File.ReadAllBytes(Path.Combine(H.Dir, "..", "..", "..", "..", "..", "src", "Resources", "convert_32x32.png"));
+                        c.Response.ContentLength64 = body.Length;
                         c.Response.OutputStream.Write(body, 0, body.Length);
                         c.Response.Close();
                     }
                 }) { IsBackground = true }.Start();
+                // One connection to the listener: each call must give it back for the next to go.
+                ServicePointManager.FindServicePoint(new Uri("http://127.0.0.1:18093/")).ConnectionLimit = 1;
                 MyHttpRequest http = new MyHttpRequest();
                 MyHttpCookie cookie = new MyHttpCookie();
                 http.HttpRequest("http://127.0.0.1:18093/login", cookie);
                 Assert.Equal("cookie:sid=42;", http.HttpRequest("http://127.0.0.1:18093/home", cookie));
                 Assert.Equal("cookie:", new MyHttpRequest().HttpRequest("http://127.0.0.1:18093/old"));
+                Assert.Equal("cookie:hop=1;", new MyHttpRequest { AllowAutoRedirect = true }.HttpRequest("http://127.0.0.1:18093/old", new MyHttpCookie()));
                 Assert.Equal(32, new MyHttpRequest().HttpRequestImg("http://127.0.0.1:18093/logo.png").Width);
+                Assert.Equal("cookie:", http.retRspStr("http://127.0.0.1:18093/plain"));
                 string file = Path.Combine(H.Dir, "seed.sql");
                 Assert.Equal(File.ReadAllBytes(file), new MyHttpRequest().HttpFileRequest(new Uri(file).AbsoluteUri));
+                Assert.Equal(32, Image.FromStream(new MemoryStream(new MyHttpRequest().HttpFileRequest("http://127.0.0.1:18093/logo.png"))).Width);
                 listener.Stop();
             }
         }

@@ -185,12 +185,14 @@ namespace DraroRio.Tests
         /// <summary>
         /// The host's exe in a folder of its own, as a user starts it, whose LevelUpdate.xml lacks
         /// the plug-in's entry or lists an older version: the entry is added and saved, the user
-        /// is asked, and the updater is started before the host ends.
+        /// is asked, and the updater is started before the host ends; without the updater the
+        /// host goes on.
         /// </summary>
         [Theory]
-        [InlineData("其它插件", "2026.12.1.1")]
-        [InlineData("增强插件列表", "2020.1.1.1")]
-        public void UpdateCheckAsksAndStartsTheUpdater(string entry, string version)
+        [InlineData("其它插件", "2026.12.1.1", true)]
+        [InlineData("增强插件列表", "2020.1.1.1", true)]
+        [InlineData("增强插件列表", "2020.1.1.1", false)]
+        public void UpdateCheckAsksAndStartsTheUpdater(string entry, string version, bool updater)
         {
             string dir = Path.Combine(Path.GetTempPath(), "draro-update-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(dir, "Config"));
@@ -199,14 +201,18 @@ namespace DraroRio.Tests
                 File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
             }
             H.WriteLevelUpdate(version, entry, dir);
-            File.WriteAllText(Path.Combine(dir, "LevelUpdate.exe"), "#!/bin/sh\necho \"$@\" > \"$(dirname \"$0\")/started.txt\"\n");
-            Process.Start("chmod", "+x " + Path.Combine(dir, "LevelUpdate.exe")).WaitForExit();
+            if (updater)
+            {
+                File.WriteAllText(Path.Combine(dir, "LevelUpdate.exe"), "#!/bin/sh\necho \"$@\" > \"$(dirname \"$0\")/started.txt\"\n");
+                Process.Start("chmod", "+x " + Path.Combine(dir, "LevelUpdate.exe")).WaitForExit();
+            }
             Process host = Process.Start(new ProcessStartInfo("mono", "Host.exe " + APIUrl.Api_Url + " \"" + Api.Framework.ApiClient.ConnectionString + "\"") { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
             try
             {
                 Thread.Sleep(6000);
                 Process.Start("xdotool", "key Return").WaitForExit();
-                Assert.True(host.WaitForExit(10000));
+                Assert.Equal(updater, host.WaitForExit(updater ? 10000 : 4000));
+                if (!updater) return;
                 Assert.Equal("FLSystem.exe", File.ReadAllText(Path.Combine(dir, "started.txt")).Trim());
                 Assert.Contains("Name=\"增强插件列表\" Version=\"" + (entry == "其它插件" ? "2020.01.13.1" : version) + "\"", File.ReadAllText(Path.Combine(dir, "LevelUpdate.xml")));
             }
