@@ -23,7 +23,7 @@ namespace DraroRio.GalmeRex
         public static bool myClientIsAlive = false;
         public static bool myAutoConnet = true;
         public static bool myConnetPush = false;
-        public static string strMoAddress;
+        public static string strMacAddress;
         protected Client()
         { }
 
@@ -39,7 +39,7 @@ namespace DraroRio.GalmeRex
         /// 获取WLAN的物理地址
         /// </summary>
         /// <returns>获取WLAN的物理地址，失败返回null</returns>
-        public static string GetMoAddress()
+        public static string GetMacAddress()
         {
             try
             {

@@ -26,7 +26,7 @@ namespace DraroRio.GalmeRex
         {
             Client.session = ApiClient.GetSession();
 
-            Client.strMoAddress = Clientold.GetMoAddress();
+            Client.strMacAddress = Clientold.GetMacAddress();
 
             client.OnMessage += new EventHandler<MessageEventArgs>(Ws_OnMessage);
             client.OnClose += new EventHandler<CloseEventArgs>(Ws_OnClose);
@@ -181,7 +181,7 @@ namespace DraroRio.GalmeRex
                             // address becomes an empty string in the JSON.
                             e = "{\"code\":0," +
                             "\"account\":\"" + Class1.myOperatorInfo.teamId + "\"," +
-                            "\"macAddr\":\"" + Client.strMoAddress + "\"," +
+                            "\"macAddr\":\"" + Client.strMacAddress + "\"," +
                             "\"platform\":\"client\"," +
                             "\"key\":\"\"}";
                             client.Send(e);
@@ -218,7 +218,7 @@ namespace DraroRio.GalmeRex
                         {
                             e = "{\"code\":1," +
                             "\"account\":\"" + Class1.myOperatorInfo.teamId + "\"," +
-                            "\"macAddr\":\"" + Client.strMoAddress + "\"," +
+                            "\"macAddr\":\"" + Client.strMacAddress + "\"," +
                             "\"platform\":\"client\"," +
                             "\"key\":\"" + Client.key + "\"," +
                             "\"data\":\"\"}";
@@ -1028,11 +1028,11 @@ namespace DraroRio.GalmeRex
         /// 获取 MAC地址
         /// </summary>
         /// <returns></returns>
-        public static string GetMoAddress()
+        public static string GetMacAddress()
         {
             try
             {
-                string MoAddress = null;
+                string macAddress = null;
                 using (ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration"))
                 {
                     ManagementObjectCollection moc = mc.GetInstances();
@@ -1042,14 +1042,14 @@ namespace DraroRio.GalmeRex
                         if ((bool)mo["IPEnabled"])
                         {
 
-                            MoAddress = mo["MacAddress"].ToString();
+                            macAddress = mo["MacAddress"].ToString();
 
                             break;
                         }
                     }
                     moc.Dispose();
                 }
-                return MoAddress;
+                return macAddress;
             }
             catch
             {

@@ -33,7 +33,7 @@ namespace DraroRio.GalmeRex
         {
        
             Client.session = ApiClient.GetSession();
-            Client.strMoAddress = Client.GetMoAddress();
+            Client.strMacAddress = Client.GetMacAddress();
             key = "";
 
             tryNum = 0;
@@ -173,7 +173,7 @@ namespace DraroRio.GalmeRex
 
                         // The first login reply is sent with an empty key. The server answers with
                         // code "0", which carries the real key.
-                        _msg = "{\"code\":0,\"account\":\"" + Class1.myOperatorInfo.teamId + "\",\"macAddr\":\"" + Client.strMoAddress + "\",\"platform\":\"client\",\"key\":\"" + "" + "\"}";
+                        _msg = "{\"code\":0,\"account\":\"" + Class1.myOperatorInfo.teamId + "\",\"macAddr\":\"" + Client.strMacAddress + "\",\"platform\":\"client\",\"key\":\"" + "" + "\"}";
 
                         client.Send(_msg);
                         //启动上传线程,循环发送
@@ -202,7 +202,7 @@ namespace DraroRio.GalmeRex
 
                     case "1":   //读取Key
 
-                        _msg = "{\"code\":1,\"account\":\"" + Class1.myOperatorInfo.teamId + "\",\"macAddr\":\"" + Client.strMoAddress + "\",\"platform\":\"client\",\"key\":\"" + key + "\",\"data\":\"" + "" + "\"}";
+                        _msg = "{\"code\":1,\"account\":\"" + Class1.myOperatorInfo.teamId + "\",\"macAddr\":\"" + Client.strMacAddress + "\",\"platform\":\"client\",\"key\":\"" + key + "\",\"data\":\"" + "" + "\"}";
 
                         logPant.Write("1-----:" + _msg);
                         client.Send(_msg);
