@@ -139,7 +139,7 @@ namespace DraroRio.GalmeRex
             {
                 // Finds the saved record for this uuid, if any. When the message has no uuid, the
                 // lookup uses the empty string.
-                PostInfo.SaveUuidInfo uuidData2 = Class1.list_uuidData.Find(delegate (PostInfo.SaveUuidInfo o) { return o.uuid.Equals(uuid); });
+                PostInfo.SaveUuidInfo uuidData = Class1.list_uuidData.Find(delegate (PostInfo.SaveUuidInfo o) { return o.uuid.Equals(uuid); });
                 // Each case resets this before use. It holds whether that case's database update
                 // succeeded, and the reply and uuid record depend on it.
                 var rel = false;
@@ -215,7 +215,7 @@ namespace DraroRio.GalmeRex
                         // days ago is treated as new, while one saved 2 days ago only has the
                         // original message echoed back. Every deduplicated case below follows this
                         // rule.
-                        if (uuidData2 == null || (uuidData2.savetime.AddDays(7) < DateTime.Now))
+                        if (uuidData == null || (uuidData.savetime.AddDays(7) < DateTime.Now))
                         {
                             JObject res_2000 = JObject.Parse(res["data"].ToString());
                             logPant.Write("---【服务器传递code为2000】---解析data的结果res_2000为------" + res_2000.ToString());
@@ -232,8 +232,8 @@ namespace DraroRio.GalmeRex
                             }
 
 
-                            Class1.adduuidlist(uuid, uuidData2);
-                            logPant.Write("------【服务器传递code为2000】添加入uuidlist中的uuid为-----" + uuid + "------uuidData为------" + uuidData2);
+                            Class1.adduuidlist(uuid, uuidData);
+                            logPant.Write("------【服务器传递code为2000】添加入uuidlist中的uuid为-----" + uuid + "------uuidData为------" + uuidData);
                         }
                         else
                         {
@@ -249,7 +249,7 @@ namespace DraroRio.GalmeRex
 
 
                     case "2001":
-                        if (uuidData2 == null || (uuidData2.savetime.AddDays(7) < DateTime.Now))
+                        if (uuidData == null || (uuidData.savetime.AddDays(7) < DateTime.Now))
                         {
                             JObject res_2001 = JObject.Parse(res["data"].ToString());
 
@@ -265,8 +265,8 @@ namespace DraroRio.GalmeRex
                             }
 
 
-                            Class1.adduuidlist(uuid, uuidData2);
-                            logPant.Write("----【服务器传递code为2001】放到uuidlist中的uuid为-----" + uuid + "------uuidData为------" + uuidData2);
+                            Class1.adduuidlist(uuid, uuidData);
+                            logPant.Write("----【服务器传递code为2001】放到uuidlist中的uuid为-----" + uuid + "------uuidData为------" + uuidData);
 
                         }
                         else
@@ -303,7 +303,7 @@ namespace DraroRio.GalmeRex
 
                     case "2006":
 
-                        if (uuidData2 == null || (uuidData2.savetime.AddDays(7) < DateTime.Now))
+                        if (uuidData == null || (uuidData.savetime.AddDays(7) < DateTime.Now))
                         {
 
                             JObject res_2006 = JObject.Parse(res["data"].ToString());
@@ -320,7 +320,7 @@ namespace DraroRio.GalmeRex
                             logPant.Write("--【服务器传递code2006】解析data得到的--res_2006为-------" + res_2006);
                             // First() throws if no robot is configured. That ends the command in
                             // the outer catch before anything is updated.
-                            fl_robot_info model3 = ModelExtend.FindRobots(Client.session, false).First();
+                            fl_robot_info robot = ModelExtend.FindRobots(Client.session, false).First();
 
                             Class1.logJournal.Write("-------服务器传过来的orderFree为-------------" + orderFree);
 
@@ -348,44 +348,44 @@ namespace DraroRio.GalmeRex
                                                 // reply is sent and the uuid is not recorded.
                                                 return;
                                             }
-                                            string orderStatusInfo4 = "";
+                                            string orderStatusInfo = "";
                                             // Status codes map to text as follows: 3 is settled,
                                             // 12 is paid, 13 is invalid, 14 is successful, and
                                             // anything else is unknown.
                                             switch (order.tk_status)
                                             {
                                                 case 3:
-                                                    orderStatusInfo4 = "订单结算";
+                                                    orderStatusInfo = "订单结算";
                                                     break;
                                                 case 12:
-                                                    orderStatusInfo4 = "订单付款";
+                                                    orderStatusInfo = "订单付款";
                                                     break;
                                                 case 13:
-                                                    orderStatusInfo4 = "订单失效";
+                                                    orderStatusInfo = "订单失效";
                                                     break;
                                                 case 14:
-                                                    orderStatusInfo4 = "订单成功";
+                                                    orderStatusInfo = "订单成功";
                                                     break;
                                                 default:
-                                                    orderStatusInfo4 = "未知状态";
+                                                    orderStatusInfo = "未知状态";
                                                     break;
 
                                             }
                                             // Each placeholder in the configured template is
                                             // replaced with its order field. A placeholder that is
                                             // missing from the template is simply skipped.
-                                            string content4 = Class1.messageConfig.OrderFreeTip
+                                            string content = Class1.messageConfig.OrderFreeTip
 
                                                             .Replace("[商品标题]", order.item_title)
                                                             .Replace("[订单号]", order.trade_parent_id)
                                                             .Replace("[付款金额]", order.alipay_total_price.ToString())
-                                                            .Replace("[订单状态]", orderStatusInfo4)
+                                                            .Replace("[订单状态]", orderStatusInfo)
                                                             .Replace("[返利积分]", order.db_userpoint.ToString())
                                                             .Replace("[积分名称]", Class1.systemConfig.PointName);
 
-                                            ApiClient.SendMessage(model3, res_2006_wxId, content4, "");
+                                            ApiClient.SendMessage(robot, res_2006_wxId, content, "");
 
-                                            Class1.adduuidlist(uuid, uuidData2);
+                                            Class1.adduuidlist(uuid, uuidData);
                                             client.Send(msg);
 
                                         }
@@ -450,11 +450,11 @@ namespace DraroRio.GalmeRex
                                                         .Replace("[返利积分]", order.db_userpoint.ToString())
                                                         .Replace("[积分名称]", Class1.systemConfig.PointName);
 
-                                                    ApiClient.SendMessage(model3, res_2006_wxId, content, "");
+                                                    ApiClient.SendMessage(robot, res_2006_wxId, content, "");
                                                 }
                                             }
 
-                                            Class1.adduuidlist(uuid, uuidData2);
+                                            Class1.adduuidlist(uuid, uuidData);
                                             client.Send(msg);
 
                                         }else
@@ -483,14 +483,14 @@ namespace DraroRio.GalmeRex
                                         rel = updateJdOrderFree(res_2006_wxId, orderId, comm);
                                         if (rel)
                                         {
-                                            // For JD, orderId has the form "skuId+orderId". For
-                                            // example, "123+456" gives sku 123 and order 456. With
+                                            // For JD, orderId has the form "orderId+skuId". For
+                                            // example, "123+456" gives order 123 and sku 456. With
                                             // no '+', indexing [1] throws, and that is caught by
                                             // the outer handler after the update has already run.
-                                            string[] skuIdAndOrderId = orderId.Split('+');
-                                            string skuId = skuIdAndOrderId[0];
-                                            string jdorderId = skuIdAndOrderId[1];
-                                            fl_order_jingdong order = getJdOrderBySkuId(skuId, jdorderId);
+                                            string[] orderIdAndSkuId = orderId.Split('+');
+                                            string jdorderId = orderIdAndSkuId[0];
+                                            string skuId = orderIdAndSkuId[1];
+                                            fl_order_jingdong order = getJdOrderBySkuId(jdorderId, skuId);
                                             // A missing order only skips the notification. The
                                             // uuid is still recorded and the reply is still sent.
                                             if (order != null)
@@ -503,11 +503,11 @@ namespace DraroRio.GalmeRex
                                                             .Replace("[返利积分]", order.db_userpoint.ToString())
                                                             .Replace("[积分名称]", Class1.systemConfig.PointName);
 
-                                                ApiClient.SendMessage(model3, res_2006_wxId, content, "");
+                                                ApiClient.SendMessage(robot, res_2006_wxId, content, "");
                                             }
 
 
-                                            Class1.adduuidlist(uuid, uuidData2);
+                                            Class1.adduuidlist(uuid, uuidData);
                                             client.Send(msg);
                                         }
                                     }
@@ -540,11 +540,11 @@ namespace DraroRio.GalmeRex
                                                         .Replace("[返利积分]", jdOrder.db_userpoint.ToString())
                                                         .Replace("[积分名称]", Class1.systemConfig.PointName);
 
-                                                    ApiClient.SendMessage(model3, res_2006_wxId, content, "");
+                                                    ApiClient.SendMessage(robot, res_2006_wxId, content, "");
                                                 }
                                             }
 
-                                            Class1.adduuidlist(uuid, uuidData2);
+                                            Class1.adduuidlist(uuid, uuidData);
                                             client.Send(msg);
                                         }
                                     }
@@ -566,23 +566,23 @@ namespace DraroRio.GalmeRex
                     case "2007":             //状态2007：找回
 
 
-                        if (uuidData2 == null || (uuidData2.savetime.AddDays(7) < DateTime.Now))
+                        if (uuidData == null || (uuidData.savetime.AddDays(7) < DateTime.Now))
                         {
                             JObject res_2007 = JObject.Parse(res["data"].ToString());
-                            var flag5 = false;
+                            rel = false;
                             switch (res_2007["platform"].ToString())
                             {
                                 case "0":
-                                    flag5 = isBindableAli(res_2007["parentId"].ToString(), res_2007["uid"].ToString());
-                                    Class1.logJournal.Write("--------是否可以找回isBindableAli方法返回的值rel为------------" + flag5.ToString()      + "----(不能找回，返回false;可以找回，返回true)------");
+                                    rel = isBindableAli(res_2007["parentId"].ToString(), res_2007["uid"].ToString());
+                                    Class1.logJournal.Write("--------是否可以找回isBindableAli方法返回的值rel为------------" + rel.ToString()      + "----(不能找回，返回false;可以找回，返回true)------");
                                     // The bindability result is written into the outgoing message
                                     // as "isActiv", so the reply is the modified res, not the
                                     // original msg.
-                                    res["data"]["isActiv"] = flag5;
+                                    res["data"]["isActiv"] = rel;
 
                                     // When the order cannot be recovered, nothing is sent back,
                                     // even though isActiv was set to false.
-                                    if (flag5)
+                                    if (rel)
                                     {
                                         // For a user who already had this order, the previous
                                         // owner's rows are first moved to user id 99999, the value
@@ -594,18 +594,18 @@ namespace DraroRio.GalmeRex
                                         }
 
 
-                                        Class1.adduuidlist(uuid, uuidData2);
+                                        Class1.adduuidlist(uuid, uuidData);
                                         logPant.Write("----2007给服务器回传的信息 res为----------" + res.ToString());
                                         client.Send(res.ToString());
                                     }
 
                                     break;
                                 case "2":
-                                    flag5 = isBindableJd(res_2007["parentId"].ToString(), res_2007["uid"].ToString());
-                                    Class1.logJournal.Write("--------是否可以找回isBindableJd方法返回的值rel为------------" + flag5.ToString() + "----(不能找回，返回false;可以找回，返回true)------");
+                                    rel = isBindableJd(res_2007["parentId"].ToString(), res_2007["uid"].ToString());
+                                    Class1.logJournal.Write("--------是否可以找回isBindableJd方法返回的值rel为------------" + rel.ToString() + "----(不能找回，返回false;可以找回，返回true)------");
 
-                                    res["data"]["isActiv"] = flag5;
-                                    if (flag5)
+                                    res["data"]["isActiv"] = rel;
+                                    if (rel)
                                     {
 
                                         if (isDoualUser(res_2007["uid"].ToString()))
@@ -616,7 +616,7 @@ namespace DraroRio.GalmeRex
 
 
 
-                                        Class1.adduuidlist(uuid, uuidData2);
+                                        Class1.adduuidlist(uuid, uuidData);
                                         logPant.Write("----2007给服务器回传的信息 res为----------" + res.ToString());
                                         client.Send(res.ToString());
                                     }
@@ -638,7 +638,7 @@ namespace DraroRio.GalmeRex
 
 
                     case "2008":                                                                        //状态2008：扣款
-                        if (uuidData2 == null || (uuidData2.savetime.AddDays(7) < DateTime.Now))
+                        if (uuidData == null || (uuidData.savetime.AddDays(7) < DateTime.Now))
                         {
                             JToken res_2008 = res["data"];
                             logPant.Write("----【服务器传递code为2008】----解析data的结果res_2008为---------" + res_2008.ToString());
@@ -650,8 +650,8 @@ namespace DraroRio.GalmeRex
                                 res_2008["newCanDraw"].ToString(), res_2008["oldCanDraw"].ToString(), res_2008["reasonStr"].ToString()
                                   ,"", res_2008["reasonCode"].ToString()))
                             {
-                                logPant.Write("--【服务器传递code为2008】---解析得到的uuid为-------" + uuid + "-----uuidData为-----" + uuidData2);
-                                Class1.adduuidlist(uuid, uuidData2);
+                                logPant.Write("--【服务器传递code为2008】---解析得到的uuid为-------" + uuid + "-----uuidData为-----" + uuidData);
+                                Class1.adduuidlist(uuid, uuidData);
                                 logPant.Write("---【服务器传递code为2008】--客户端发送的msg为----------" + msg);
                                 client.Send(msg);
 
@@ -659,7 +659,7 @@ namespace DraroRio.GalmeRex
                         }
                         else
                         {
-                            logPant.Write("-----【服务器传递code为2008】uuidData不为null或者uuidData保存时间大于7天-----uuidData为------" + ToJsonString(uuidData2));
+                            logPant.Write("-----【服务器传递code为2008】uuidData不为null或者uuidData保存时间大于7天-----uuidData为------" + ToJsonString(uuidData));
 
                             logPant.Write("---【服务器传递code为2008】--客户端发送的msg为----------" + msg);
 
@@ -672,7 +672,7 @@ namespace DraroRio.GalmeRex
 
 
                     case "2009":        //状态2009：会员信息推送，同步数据
-                        if (uuidData2 == null || (uuidData2.savetime.AddDays(7) < DateTime.Now))
+                        if (uuidData == null || (uuidData.savetime.AddDays(7) < DateTime.Now))
                         {
                             // The whole data payload is passed on as a JSON string for
                             // updateMember to interpret.
@@ -682,8 +682,8 @@ namespace DraroRio.GalmeRex
 
                             if (rel)
                             {
-                                Class1.adduuidlist(uuid, uuidData2);
-                                logPant.Write("---uuid----" + uuid + "----uuidData------" + uuidData2);
+                                Class1.adduuidlist(uuid, uuidData);
+                                logPant.Write("---uuid----" + uuid + "----uuidData------" + uuidData);
                                 logPant.Write("-------2009msg--------" + msg);
                                 client.Send(msg);
 
@@ -702,7 +702,7 @@ namespace DraroRio.GalmeRex
 
 
                     case "2010":
-                        if (uuidData2 == null || (uuidData2.savetime.AddDays(7) < DateTime.Now))
+                        if (uuidData == null || (uuidData.savetime.AddDays(7) < DateTime.Now))
                         {
                             JObject res_2010 = JObject.Parse(res["data"].ToString());
                             rel = false;
@@ -715,7 +715,7 @@ namespace DraroRio.GalmeRex
                                     rel = updateOrder99999("update fl_order_alimama set db_userid = (select max(id) from fl_member_info where username = '" + SqlText(res_2010["wxid"].ToString()) + "' ) where trade_parent_id = '" + SqlText(res_2010["parentId"].ToString()) + "'");
                                     if (rel)
                                     {
-                                        Class1.adduuidlist(uuid, uuidData2);
+                                        Class1.adduuidlist(uuid, uuidData);
                                         client.Send(msg);
                                     }
                                     break;
@@ -723,7 +723,7 @@ namespace DraroRio.GalmeRex
                                     rel = updateOrder99999("update fl_order_jingdong set db_userid = (select max(id) from fl_member_info where username = '" + SqlText(res_2010["wxid"].ToString()) + "' ) where orderId = '" + SqlText(res_2010["parentId"].ToString()) + "'");
                                     if (rel)
                                     {
-                                        Class1.adduuidlist(uuid, uuidData2);
+                                        Class1.adduuidlist(uuid, uuidData);
                                         client.Send(msg);
                                     }
                                     break;
@@ -740,7 +740,7 @@ namespace DraroRio.GalmeRex
                         break;
                     case "2011":
 
-                        if (uuidData2 == null || (uuidData2.savetime.AddDays(7) < DateTime.Now))
+                        if (uuidData == null || (uuidData.savetime.AddDays(7) < DateTime.Now))
                         {
 
 
@@ -749,7 +749,7 @@ namespace DraroRio.GalmeRex
                             {
 
 
-                                Class1.adduuidlist(uuid, uuidData2);
+                                Class1.adduuidlist(uuid, uuidData);
                                 client.Send(msg);
 
                             }
@@ -762,7 +762,7 @@ namespace DraroRio.GalmeRex
                         break;
 
                     case "2012"://更新订单可提截止时间
-                        if (uuidData2 == null || (uuidData2.savetime.AddDays(7) < DateTime.Now))
+                        if (uuidData == null || (uuidData.savetime.AddDays(7) < DateTime.Now))
                         {
                             JObject res_2012 = JObject.Parse(res["data"].ToString());
                             // All four values are passed to updateOrderForEndtime as text. The
@@ -772,7 +772,7 @@ namespace DraroRio.GalmeRex
                             if (rel)
                             {
 
-                                Class1.adduuidlist(uuid, uuidData2);
+                                Class1.adduuidlist(uuid, uuidData);
                                 client.Send(msg);
                             }
                         }
@@ -785,14 +785,14 @@ namespace DraroRio.GalmeRex
                         break;
 
                     case "2014"://返回剩余余额给服务端
-                        if (uuidData2 == null || (uuidData2.savetime.AddDays(7) < DateTime.Now))
+                        if (uuidData == null || (uuidData.savetime.AddDays(7) < DateTime.Now))
                         {
                             JObject res_2014 = JObject.Parse(res["data"].ToString());
                             // The balance is sent back as a newly built message with code 2014,
                             // not as an echo. The uuid is recorded before the send.
                             _msg = "{\"code\":2014,\"account\":\"" + Class1.myOperatorInfo.teamId + "\",\"uuid\":\"" + uuid + "\",\"data\":{\"wxid\":\"" +
                           res_2014["wxid"].ToString() + "\",\"teamId\":\"" + Class1.myOperatorInfo.teamId + "\",\"moneyCanDraw\":\"" + getCurPoint(res_2014["wxid"].ToString()) + "\"}}";
-                            Class1.adduuidlist(uuid, uuidData2);
+                            Class1.adduuidlist(uuid, uuidData);
                             client.Send(_msg);
                         }
                         else
@@ -842,7 +842,7 @@ namespace DraroRio.GalmeRex
 
 
                     case "2017":
-                        if (uuidData2 == null || (uuidData2.savetime.AddDays(7) < DateTime.Now))
+                        if (uuidData == null || (uuidData.savetime.AddDays(7) < DateTime.Now))
                         {
                             JObject res_2017 = JObject.Parse(res["data"].ToString());
                             string res_2017_wxId = res["data"]["wxid"].ToString(); //阿里订单的微信id
@@ -894,7 +894,7 @@ namespace DraroRio.GalmeRex
 
 
                     case "2018":
-                        if (uuidData2 == null || (uuidData2.savetime.AddDays(7) < DateTime.Now))
+                        if (uuidData == null || (uuidData.savetime.AddDays(7) < DateTime.Now))
                         {
                             JObject res_2018 = JObject.Parse(res["data"].ToString());
                             string res_2018_wxId = res["data"]["wxid"].ToString(); //阿里订单的微信id
@@ -905,7 +905,7 @@ namespace DraroRio.GalmeRex
                             // example, 0.456 becomes 0.46.
                             double comm = Math.Round(double.Parse(res["data"]["userCommision"].ToString()), 2);//返佣比例 0.5 0.8
                             logPant.Write("--【服务器传递code2006】解析data得到的--res_2018为-------" + res_2018);
-                            fl_robot_info model3 = ModelExtend.FindRobots(Client.session, false).First();
+                            fl_robot_info robot = ModelExtend.FindRobots(Client.session, false).First();
 
                             Class1.logJournal.Write("-------服务器传过来的orderFree为-------------" + orderFree);
 
@@ -927,38 +927,38 @@ namespace DraroRio.GalmeRex
                                                 Class1.logJournal.Write("-----通过子订单号获取的order类为null--------");
                                                 return;
                                             }
-                                            string orderStatusInfo4 = "";
+                                            string orderStatusInfo = "";
                                             switch (order.tk_status)
                                             {
                                                 case 3:
-                                                    orderStatusInfo4 = "订单结算";
+                                                    orderStatusInfo = "订单结算";
                                                     break;
                                                 case 12:
-                                                    orderStatusInfo4 = "订单付款";
+                                                    orderStatusInfo = "订单付款";
                                                     break;
                                                 case 13:
-                                                    orderStatusInfo4 = "订单失效";
+                                                    orderStatusInfo = "订单失效";
                                                     break;
                                                 case 14:
-                                                    orderStatusInfo4 = "订单成功";
+                                                    orderStatusInfo = "订单成功";
                                                     break;
                                                 default:
-                                                    orderStatusInfo4 = "未知状态";
+                                                    orderStatusInfo = "未知状态";
                                                     break;
 
                                             }
-                                            string content4 = Class1.messageConfig.OrderFreeTip
+                                            string content = Class1.messageConfig.OrderFreeTip
 
                                                             .Replace("[商品标题]", order.item_title)
                                                             .Replace("[订单号]", order.trade_parent_id)
                                                             .Replace("[付款金额]", order.alipay_total_price.ToString())
-                                                            .Replace("[订单状态]", orderStatusInfo4)
+                                                            .Replace("[订单状态]", orderStatusInfo)
                                                             .Replace("[返利积分]", order.db_userpoint.ToString())
                                                             .Replace("[积分名称]", Class1.systemConfig.PointName);
 
-                                            ApiClient.SendMessage(model3, res_2018_wxId, content4, "");
+                                            ApiClient.SendMessage(robot, res_2018_wxId, content, "");
 
-                                            Class1.adduuidlist(uuid, uuidData2);
+                                            Class1.adduuidlist(uuid, uuidData);
                                             client.Send(msg);
 
                                         }
@@ -1017,11 +1017,11 @@ namespace DraroRio.GalmeRex
                                                         .Replace("[返利积分]", order.db_userpoint.ToString())
                                                         .Replace("[积分名称]", Class1.systemConfig.PointName);
 
-                                                    ApiClient.SendMessage(model3, res_2018_wxId, content, "");
+                                                    ApiClient.SendMessage(robot, res_2018_wxId, content, "");
                                                 }
                                             }
 
-                                            Class1.adduuidlist(uuid, uuidData2);
+                                            Class1.adduuidlist(uuid, uuidData);
                                             client.Send(msg);
 
                                         }
@@ -1049,10 +1049,10 @@ namespace DraroRio.GalmeRex
                                         rel = updateJdOrderFree(res_2018_wxId, orderId, comm);
                                         if (rel)
                                         {
-                                            string[] skuIdAndOrderId = orderId.Split('+');
-                                            string skuId = skuIdAndOrderId[0];
-                                            string jdorderId = skuIdAndOrderId[1];
-                                            fl_order_jingdong order = getJdOrderBySkuId(skuId, jdorderId);
+                                            string[] orderIdAndSkuId = orderId.Split('+');
+                                            string jdorderId = orderIdAndSkuId[0];
+                                            string skuId = orderIdAndSkuId[1];
+                                            fl_order_jingdong order = getJdOrderBySkuId(jdorderId, skuId);
                                             if (order != null)
                                             {
                                                 string content = Class1.messageConfig.OrderFreeTip
@@ -1063,11 +1063,11 @@ namespace DraroRio.GalmeRex
                                                             .Replace("[返利积分]", order.db_userpoint.ToString())
                                                             .Replace("[积分名称]", Class1.systemConfig.PointName);
 
-                                                ApiClient.SendMessage(model3, res_2018_wxId, content, "");
+                                                ApiClient.SendMessage(robot, res_2018_wxId, content, "");
                                             }
 
 
-                                            Class1.adduuidlist(uuid, uuidData2);
+                                            Class1.adduuidlist(uuid, uuidData);
                                             client.Send(msg);
                                         }
                                     }
@@ -1099,11 +1099,11 @@ namespace DraroRio.GalmeRex
                                                         .Replace("[返利积分]", jdOrder.db_userpoint.ToString())
                                                         .Replace("[积分名称]", Class1.systemConfig.PointName);
 
-                                                    ApiClient.SendMessage(model3, res_2018_wxId, content, "");
+                                                    ApiClient.SendMessage(robot, res_2018_wxId, content, "");
                                                 }
                                             }
 
-                                            Class1.adduuidlist(uuid, uuidData2);
+                                            Class1.adduuidlist(uuid, uuidData);
                                             client.Send(msg);
                                         }
                                     }
