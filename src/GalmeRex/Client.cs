@@ -946,12 +946,12 @@ namespace DraroRio.GalmeRex
                 switch (per["platform"].ToString())
                 {
                     case "0"://淘宝阿里妈妈
-                        fl_order_alimama order0 = getAliOrderByTradeId(orderId);
-                        if (order0 != null)
+                        fl_order_alimama aliOrder = getAliOrderByTradeId(orderId);
+                        if (aliOrder != null)
                         {
 
-                            db_point = getDbPoint(order0.db_point, order0.db_userpoint, diff, 0, 0, 0, 0);
-                            session.ExcuteSQL("update fl_order_alimama set db_point = @db_point, db_userpoint = " + (order0.db_userpoint + diff) + "  where trade_id = @trade_id", new { db_point = db_point, trade_id = orderId });
+                            db_point = getDbPoint(aliOrder.db_point, aliOrder.db_userpoint, diff, 0, 0, 0, 0);
+                            session.ExcuteSQL("update fl_order_alimama set db_point = @db_point, db_userpoint = " + (aliOrder.db_userpoint + diff) + "  where trade_id = @trade_id", new { db_point = db_point, trade_id = orderId });
                         }
                         else
                         {
