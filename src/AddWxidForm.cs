@@ -28,19 +28,19 @@ namespace DraroRio
 		}
 		private void simpleButton1_Click(object sender, EventArgs e)
 		{
-			string text = ((Control)this.textEdit1).Text.Trim();
-			if (string.IsNullOrEmpty(text))
+			string wxid = this.textEdit1.Text.Trim();
+			if (string.IsNullOrEmpty(wxid))
 			{
 				MessageBox.Show("请输入有效的wxid");
 				return;
 			}
 			try
 			{
-				if (GalmeRex.Client.isDoualUser(text))
+				if (GalmeRex.Client.isDoualUser(wxid))
 				{
 					MessageBox.Show("该用户已存在，请不要重复添加！");
 				}else{
-    				fl_member_info memberInfo = GalmeRex.Client.getMemberInfo(text);
+    				fl_member_info memberInfo = GalmeRex.Client.getMemberInfo(wxid);
     				if (memberInfo == null)
     				{
     					MessageBox.Show("找不到该wxid所属用户,请输入正确的 wxid !");
@@ -49,19 +49,12 @@ namespace DraroRio
     				{
     					// Each upline lookup feeds the next, so this order is fixed: level 2 is
     					// the upline of level 1, and level 3 is the upline of level 2.
-    					string upperWxid = Class1.getUpperWxid(text);
+    					string upperWxid = Class1.getUpperWxid(wxid);
     					string upperWxid2 = Class1.getUpperWxid(upperWxid);
     					string upperWxid3 = Class1.getUpperWxid(upperWxid2);
     					// Values go into the query string unescaped, so a wxid containing & or =
     					// would change the parameters sent.
-    					string json = GalmeRex.APIUrl.userRegist(string.Format("registerWxid={0}&lev1UpperWxid={1}&lev2UpperWxid={2}&lev3UpperWxid={3}&teamId={4}", new object[]
-    					{
-    						text,
-    						upperWxid,
-    						upperWxid2,
-    						upperWxid3,
-    						Class1.myOperatorInfo.teamId
-    					}));
+    					string json = GalmeRex.APIUrl.userRegist(string.Format("registerWxid={0}&lev1UpperWxid={1}&lev2UpperWxid={2}&lev3UpperWxid={3}&teamId={4}", wxid, upperWxid, upperWxid2, upperWxid3, Class1.myOperatorInfo.teamId));
     					// An empty reply is logged and shown as a failure, and the form stays open.
     					if (string.IsNullOrEmpty(json))
     					{
@@ -73,7 +66,7 @@ namespace DraroRio
     						JObject jObject = JObject.Parse(json);
     						// Result blocks the UI thread until the shortened link returns. A
     						// reply without registUrl throws here and ends in the catch.
-    						string text2 = ApiClient.ShortURL(((object)jObject["registUrl"]).ToString()).Result;
+    						string shortUrl = ApiClient.ShortURL(jObject["registUrl"].ToString()).Result;
     						// Snumber is computed inside the insert as max(snumber)+1, or 1 when
     						// the table is empty. The derived table tmp wraps the subquery so
     						// MySQL can read the table it is inserting into. Two concurrent adds
@@ -85,7 +78,7 @@ namespace DraroRio
     							Nick = memberInfo.usernick,
     							UserType = memberInfo.robot_type,
     							Syntime = DateTime.Now.ToString(),
-    							InvitationLinks = text2
+    							InvitationLinks = shortUrl
     						});
     						GalmeRex.APIUrl.sendNickName(string.Format("wxid={0}&nickName={1}&teamId={2}", memberInfo.username, Uri.EscapeDataString(memberInfo.usernick ?? ""), Class1.myOperatorInfo.teamId));
     						// The row is read back after insert so the upload gets the stored
@@ -107,13 +100,7 @@ namespace DraroRio
 			}
 			catch (Exception ex)
 			{
-				Class1.logJournal.Write(string.Concat(new string[]
-				{
-					"-----获取双端用户信息，上传出异常，异常信息ex为-------",
-					ex.StackTrace.ToString(),
-					"----",
-					ex.ToString()
-				}));
+				Class1.logJournal.Write("-----获取双端用户信息，上传出异常，异常信息ex为-------" + ex.StackTrace.ToString() + "----" + ex.ToString());
 				MessageBox.Show("添加失败！");
 			}
 		}
