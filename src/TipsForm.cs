@@ -10,16 +10,16 @@ namespace DraroRio
 {
     public partial class TipsForm : BaseForm
     {
-          private string text = null;
+          private string password = null;
           private string account = null;
           private GridView gridView = null;
         /// <summary>
-        /// text is the password expected in the input box, compared after trimming what the user
+        /// password is the one expected in the input box, compared after trimming what the user
         /// typed but not the stored value.
         /// </summary>
-        public TipsForm(string text, string account,GridView gridView)
+        public TipsForm(string password, string account,GridView gridView)
         {
-            this.text = text;
+            this.password = password;
             this.account = account;
             this.gridView = gridView;
             InitializeComponent();
@@ -36,7 +36,7 @@ namespace DraroRio
             {
                 MessageBox.Show("请输入有效用户密码");
             }
-            else if (!textEdit1.Text.Trim().Equals(text))
+            else if (!textEdit1.Text.Trim().Equals(password))
             {
                 MessageBox.Show("您输入的超级APP密码不匹配");
             }
