@@ -19,7 +19,7 @@ using Xunit;
 namespace DraroRio.Tests
 {
     /// <summary>
-    /// One short test a job of ../shared/JOBS.md, through the plug-in as the host stand-in joins it.
+    /// One short test a job, through the plug-in as the host stand-in joins it.
     /// </summary>
     public class JobTests
     {
@@ -35,7 +35,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J01_LoadReadsResourcesAndChecksTheUpdateList()
+        public void LoadReadsResourcesAndChecksTheUpdateList()
         {
             int before = H.Requests("/plugins/SuperappUpdate.xml").Count;
             Class1 plugin = new Class1();
@@ -46,7 +46,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J02_StartCreatesTablesInsertsSystemMemberLogsInAndListens()
+        public void StartCreatesTablesInsertsSystemMemberLogsInAndListens()
         {
             H.OnUi(() => H.Plugin.Stop());
             H.Exec("drop table fl_dualuser_info; drop table fl_operator_info; drop table fl_webdata_info; delete from fl_member_info where id = 99999");
@@ -65,7 +65,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J03_MainWindowListsDualUsersAndIsReused()
+        public void MainWindowListsDualUsersAndIsReused()
         {
             H.AddDualUser("wxid_buyer", "买家", 1);
             H.AddDualUser("wxid_lv1", "一级", 2);
@@ -84,7 +84,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J03a_ManualLoginRefusesWrongPasswordThenConnects()
+        public void ManualLoginRefusesWrongPasswordThenConnects()
         {
             H.OnUi(() => H.Plugin.Stop());
             MainForm form = H.ShowMain();
@@ -102,7 +102,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J03b_SearchFiltersByTheChosenColumn()
+        public void SearchFiltersByTheChosenColumn()
         {
             H.AddDualUser("wxid_buyer", "买家");
             H.AddDualUser("wxid_lv1", "一级");
@@ -117,7 +117,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J03c_AddRegistersStoresAndUploadsAMember()
+        public void AddRegistersStoresAndUploadsAMember()
         {
             MainForm form = H.ShowMain();
             H.Click(form.simpleButtonAdd, () =>
@@ -137,7 +137,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J03d_DeleteAsksForThePassword()
+        public void DeleteAsksForThePassword()
         {
             H.AddDualUser("wxid_buyer", "买家");
             H.AddDualUser("wxid_lv1", "一级");
@@ -158,7 +158,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J03e_SyncPostsTheFocusedMembersWallet()
+        public void SyncPostsTheFocusedMembersWallet()
         {
             H.AddDualUser("wxid_buyer", "买家");
             MainForm form = H.ShowMain();
@@ -172,7 +172,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J04_DownloadCommandRegistersAndRepliesWithTheLink()
+        public void DownloadCommandRegistersAndRepliesWithTheLink()
         {
             ReciveIMEvent e = H.Say("wxid_buyer", "买家", "下载");
             string link = (string)H.Scalar("select InvitationLinks from fl_dualuser_info where Account = 'wxid_buyer' and `Explain` = 2");
@@ -188,7 +188,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J05_HistoryRepliesWithTheSyncTimeAndLink()
+        public void HistoryRepliesWithTheSyncTimeAndLink()
         {
             H.AddDualUser("wxid_buyer", "买家", 2, "2026/12/01 10:00:00", "http://s.localhost/abc");
             H.Say("wxid_buyer", "买家", "历史");
@@ -200,7 +200,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J06_SyncCodeIsCheckedUsedOnceAndStored()
+        public void SyncCodeIsCheckedUsedOnceAndStored()
         {
             H.Say("wxid_lv2", "二级", "xzks-1001");
             Assert.Contains(Class1.messageConfig.SynchronizationSuccessTip, H.Output());
@@ -213,7 +213,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J07_WithdrawalTakesTheServersBalance()
+        public void WithdrawalTakesTheServersBalance()
         {
             H.AddDualUser("wxid_app1", "老用户");
             ReciveIMEvent e = H.Say("wxid_app1", "老用户", "提现");
@@ -229,7 +229,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J08_BalanceQueryTakesTheServersBalance()
+        public void BalanceQueryTakesTheServersBalance()
         {
             H.AddDualUser("wxid_app1", "老用户");
             Assert.False(H.Say("wxid_app1", "老用户", "查询").Cancel);
@@ -240,7 +240,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J09_OrderNumberRecoveredByTheServerGoesToTheSystemMember()
+        public void OrderNumberRecoveredByTheServerGoesToTheSystemMember()
         {
             H.Say("wxid_buyer", "买家", "20001000000001");
             Assert.Equal("orderId=20001000000001&platform=0&uid=wxid_buyer&teamId=T1001", H.Requests("/software/orders/findmiss").Last());
@@ -248,7 +248,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J10_SuccessfulOrderOfADualUserIsUploaded()
+        public void SuccessfulOrderOfADualUserIsUploaded()
         {
             H.AddDualUser("wxid_buyer", "买家");
             fl_member_info member = Client.getMemberInfo("wxid_buyer");
@@ -265,7 +265,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J11_PointChangeIsMappedAndUploaded()
+        public void PointChangeIsMappedAndUploaded()
         {
             H.AddDualUser("wxid_buyer", "买家");
             Api.Framework.SDK.SDK.Raise(new MemberPointChangeEvent { Point = new fl_point_hist { uid = 4, type = "提成奖励", message = "淘宝购物1级提成:耳机", point = 1.5 } });
@@ -278,7 +278,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J12_HandshakeRepliesResendsQueuedCallsAndReloadsUuids()
+        public void HandshakeRepliesResendsQueuedCallsAndReloadsUuids()
         {
             Class1.addapilist("sendNickName", "wxid=wxid_top&nickName=顶级&teamId=T1001");
             H.Exec("insert into fl_webdata_info(type,webdata,createddate) values(2,@d,now())", new { d = "{\"uuid\":\"saved-u\",\"savetime\":\"" + DateTime.Now.ToString("s") + "\"}" });
@@ -319,7 +319,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J13_WithdrawalLockIsAddedOnceAndEchoed()
+        public void WithdrawalLockIsAddedOnceAndEchoed()
         {
             string push = "{\"code\":2000,\"uuid\":\"lock-1\",\"data\":{},\"operationContent\":{\"uid\":\"wxid_buyer\"}}";
             Assert.Equal(new[] { push }, H.Push(push));
@@ -329,7 +329,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J14_BindOrdersNormalFreeAndPinduoduo()
+        public void BindOrdersNormalFreeAndPinduoduo()
         {
             string normal = "{\"code\":2006,\"uuid\":\"bind-1\",\"data\":{\"wxid\":\"wxid_buyer\",\"orderId\":\"20001000000005\",\"platform\":\"0\",\"orderFree\":false,\"userCommision\":\"0.5\"}}";
             Assert.Equal(new[] { normal }, H.Push(normal));
@@ -352,7 +352,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J15_RecoveryCheckRepliesWhenTheOrderIsRecoverable()
+        public void RecoveryCheckRepliesWhenTheOrderIsRecoverable()
         {
             JObject reply = JObject.Parse(H.Push("{\"code\":2007,\"uuid\":\"find-1\",\"data\":{\"platform\":\"0\",\"parentId\":\"20001000000003\",\"uid\":\"wxid_lv1\"}}").Single());
             Assert.True((bool)reply["data"]["isActiv"]);
@@ -362,7 +362,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J16_BalanceChangeWritesTheMappedHistory()
+        public void BalanceChangeWritesTheMappedHistory()
         {
             string push = "{\"code\":2008,\"uuid\":\"money-1\",\"data\":{\"wxId\":\"wxid_buyer\",\"changeMoney\":\"-2\",\"newCanDraw\":\"10\",\"oldCanDraw\":\"12\",\"reasonStr\":\"x\",\"reasonCode\":\"20\"}}";
             Assert.Equal(new[] { push }, H.Push(push));
@@ -371,7 +371,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J17_MemberStatsUpdateInviterAndTotals()
+        public void MemberStatsUpdateInviterAndTotals()
         {
             string push = "{\"code\":2009,\"uuid\":\"stat-1\",\"data\":{\"wechatId\":\"wxid_buyer\",\"upperwechatId\":\"wxid_top\",\"totalFree\":\"1\",\"totalInvite\":\"2\",\"totalNew\":\"3\",\"totalConsume\":\"40\",\"total\":\"50\",\"jdRatio\":\"0.6\"}}";
             Assert.Equal(new[] { push }, H.Push(push));
@@ -379,7 +379,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J18_ReassignOrderToTheMember()
+        public void ReassignOrderToTheMember()
         {
             string push = "{\"code\":2010,\"uuid\":\"move-1\",\"data\":{\"platform\":\"2\",\"wxid\":\"wxid_lv1\",\"parentId\":\"30001000000003\"}}";
             Assert.Equal(new[] { push }, H.Push(push));
@@ -387,7 +387,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J19_FreeOrderBonusRaisesOrderAndBalance()
+        public void FreeOrderBonusRaisesOrderAndBalance()
         {
             string push = "{\"code\":2011,\"uuid\":\"bonus-1\",\"data\":{\"platform\":\"0\",\"wxid\":\"wxid_buyer\",\"orderId\":\"20001000000004\",\"diff\":\"2\",\"unfreezeDate\":\"2027-01-01\"}}";
             Assert.Equal(new[] { push }, H.Push(push));
@@ -404,7 +404,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J20_UnfreezeDateIsStored()
+        public void UnfreezeDateIsStored()
         {
             string push = "{\"code\":2012,\"uuid\":\"date-1\",\"data\":{\"platform\":\"0\",\"parentId\":\"20001000000004\",\"orderId\":\"20001000000004\",\"unfreezeDate\":\"2027-01-15 08:00:00\"}}";
             Assert.Equal(new[] { push }, H.Push(push));
@@ -412,14 +412,14 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J21_BalanceReplyCarriesTheLocalBalance()
+        public void BalanceReplyCarriesTheLocalBalance()
         {
             Assert.Equal(new[] { "{\"code\":2014,\"account\":\"T1001\",\"uuid\":\"bal-1\",\"data\":{\"wxid\":\"wxid_buyer\",\"teamId\":\"T1001\",\"moneyCanDraw\":\"12\"}}" },
                 H.Push("{\"code\":2014,\"uuid\":\"bal-1\",\"data\":{\"wxid\":\"wxid_buyer\"}}"));
         }
 
         [Fact]
-        public void J22_NicknamesAreSentForKnownMembers()
+        public void NicknamesAreSentForKnownMembers()
         {
             int before = H.Requests("/software/user/nickName").Count;
             Assert.Empty(H.Push("{\"code\":2015,\"data\":[\"wxid_buyer\",\"wxid_nobody\",\"\",\"wxid_lv1\"]}", false));
@@ -427,21 +427,21 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J23_UnbindResetsTheOrdersMember()
+        public void UnbindResetsTheOrdersMember()
         {
             Assert.Empty(H.Push("{\"code\":2017,\"uuid\":\"un-1\",\"data\":{\"wxid\":\"wxid_buyer\",\"orderId\":\"30001000000003+1003\",\"platform\":\"2\",\"orderFree\":false,\"userCommision\":\"0\"}}", false));
             Assert.Equal(0L, H.Scalar("select db_userid from fl_order_jingdong where orderId = 30001000000003"));
         }
 
         [Fact]
-        public void J24_MemberGroupAndLockAreApplied()
+        public void MemberGroupAndLockAreApplied()
         {
             H.Push("{\"code\":2019,\"data\":{\"wxId\":\"wxid_buyer\",\"teamId\":\"T1001\",\"levText\":\"钻石会员\",\"levLock\":true}}", false);
             Assert.Equal(new object[] { 3L, 1 }, H.Sql("select group_id, ignore_group_update from fl_member_info where id = 4").Rows[0].ItemArray);
         }
 
         [Fact]
-        public void J25_StopSavesQueuesAndStaysDisconnected()
+        public void StopSavesQueuesAndStaysDisconnected()
         {
             H.ShowMain();
             Class1.addapilist("SendOrder", "{\"parentId\":\"1\"}");
@@ -461,7 +461,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J26_TeamSettingsArePostedAndAFailedCallIsQueued()
+        public void TeamSettingsArePostedAndAFailedCallIsQueued()
         {
             Class1.Config.signalSuccess = false;
             APIUrl.SendConfigInfo_lev("{\"account\":\"T1001\",\"data\":[]}");
@@ -482,7 +482,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J27_HttpHelperKeepsCookiesFollowsRedirectsAndReadsFilesAndImages()
+        public void HttpHelperKeepsCookiesFollowsRedirectsAndReadsFilesAndImages()
         {
             using (HttpListener listener = new HttpListener())
             {
@@ -521,7 +521,7 @@ namespace DraroRio.Tests
         }
 
         [Fact]
-        public void J28_DailyLogWritesOneFileADay()
+        public void DailyLogWritesOneFileADay()
         {
             EveryDayLog log = new EveryDayLog("TestJournal");
             string path = Path.Combine(Directory.GetCurrentDirectory(), "Cache", "TestJournal", DateTime.Today.ToString("yyyy-MM-dd") + ".txt");
