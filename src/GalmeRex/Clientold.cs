@@ -139,7 +139,7 @@ namespace DraroRio.GalmeRex
         /// </summary>
         private void onmessage(WebSocket client, string msg)
         {
-            string e = "";
+            string _msg = "";
             Client.logPant.Write("----接收服务器发送的消息msg为------" + msg);
 
             // Parsing happens outside the try, so a body that is not valid JSON or has no "code"
@@ -179,12 +179,12 @@ namespace DraroRio.GalmeRex
                             }
                             // An account and MAC address built by concatenation. A null MAC
                             // address becomes an empty string in the JSON.
-                            e = "{\"code\":0," +
+                            _msg = "{\"code\":0," +
                             "\"account\":\"" + Class1.myOperatorInfo.teamId + "\"," +
                             "\"macAddr\":\"" + Client.strMacAddress + "\"," +
                             "\"platform\":\"client\"," +
                             "\"key\":\"\"}";
-                            client.Send(e);
+                            client.Send(_msg);
                             Class1._mysendAppData.Invoke();
                             Class1._myuuidData.Invoke();
                             break;
@@ -216,15 +216,15 @@ namespace DraroRio.GalmeRex
                         }
                     case "1"://电脑客户端该代码需要对接.... (版本同步)
                         {
-                            e = "{\"code\":1," +
+                            _msg = "{\"code\":1," +
                             "\"account\":\"" + Class1.myOperatorInfo.teamId + "\"," +
                             "\"macAddr\":\"" + Client.strMacAddress + "\"," +
                             "\"platform\":\"client\"," +
                             "\"key\":\"" + Client.key + "\"," +
                             "\"data\":\"\"}";
 
-                            Client.logPant.Write("1-----:" + e);
-                            client.Send(e);
+                            Client.logPant.Write("1-----:" + _msg);
+                            client.Send(_msg);
                             break;
                         }
                     case "2000"://阿里免单
@@ -754,7 +754,7 @@ namespace DraroRio.GalmeRex
                                 JObject res_2014 = JObject.Parse(res["data"].ToString());
                                 // The reply carries the member's current points. moneyCanDraw is
                                 // an empty string when the wxid has no member row.
-                                e = "{\"code\":2014," +
+                                _msg = "{\"code\":2014," +
                                     "\"account\":\"" + Class1.myOperatorInfo.teamId + "\"," +
                                     "\"uuid\":\"" + uuid + "\"," +
                                     "\"data\":" +
@@ -764,7 +764,7 @@ namespace DraroRio.GalmeRex
                                     "}}";
 
                                 Class1.adduuidlist(uuid, uuidData);
-                                client.Send(e);
+                                client.Send(_msg);
 
                             }
                             else
@@ -2017,12 +2017,12 @@ namespace DraroRio.GalmeRex
                     case "2":
                         {
                             string parentId = parent_res["parentId"].ToString();
-                            string skuId = "";
+                            string strWhere = "";
                             // A non-empty orderId narrows the JD update to that sku. An empty one
                             // updates every row under parentId.
                             if (!string.IsNullOrEmpty(orderId))
                             {
-                                skuId = " and skuId = @skuId";
+                                strWhere = " and skuId = @skuId";
                             }
                             // The named sku's own row is read, so its points are the ones raised.
                             // getJdOrder returns an empty instance rather than null when no row
@@ -2032,7 +2032,7 @@ namespace DraroRio.GalmeRex
                             {
                                 
                                 db_point = getDbPoint(jdOrder.db_point, jdOrder.db_userpoint, diff, 0, 0, 0, 0);
-                                SqlSugarExtend.ExcuteSQL(Client.session, "update fl_order_jingdong set db_point = @dbPoint, db_userpoint = " + (jdOrder.db_userpoint + diff) + "  where orderId = @parentId" + skuId, new { dbPoint = db_point, parentId, skuId = orderId });
+                                SqlSugarExtend.ExcuteSQL(Client.session, "update fl_order_jingdong set db_point = @dbPoint, db_userpoint = " + (jdOrder.db_userpoint + diff) + "  where orderId = @parentId" + strWhere, new { dbPoint = db_point, parentId, skuId = orderId });
                             }
                             else
                             {
