@@ -411,7 +411,7 @@ namespace DraroRio
                                 + DateTime.Now.ToString() + "',"
                                 + "@link,'"
                                 + "xz-xitong" + "',"
-                                + 2 + ")";
+                                + (int)explainType.软件注册 + ")";
                         session.ExcuteSQL(sql, new { account = e.Username ?? "", nick = e.NickName ?? "", link = shortUrl ?? "" });
 
                         UserInfo userInfo = new UserInfo();
@@ -473,7 +473,7 @@ namespace DraroRio
                                     + DateTime.Now.ToString() + "','"
                                     + "',"
                                     + "@code,"
-                                    + 1 + ")";
+                                    + (int)explainType.app注册 + ")";
                             session.ExcuteSQL(sql, new { account = e.Username ?? "", nick = e.NickName ?? "", code = e.Message ?? "" });
                             e.SendMessage(messageConfig.SynchronizationSuccessTip, true);
                         }
