@@ -585,9 +585,10 @@ namespace DraroRio
                     cookie.UpDate(tempCookie, DomainUrl);
                 }
                 // GDI+ needs the image's stream open for the image's lifetime, so the body is
-                // copied into memory and the response is closed.
+                // copied into memory and the response is closed. The copy is read from its start.
                 MemoryStream image = new MemoryStream();
                 using (Response) Response.GetResponseStream().CopyTo(image);
+                image.Position = 0;
                 return Image.FromStream(image);
             }
             catch
